@@ -1,0 +1,42 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Events;
+
+public class Deactivate_System : MonoBehaviour
+{
+    [SerializeField] private float _time;
+    [SerializeField] private float _remainingTime;
+    [SerializeField] private bool _destroyObject;
+    [SerializeField] private UnityEvent _event;
+
+    public float RemainingTime => _remainingTime;
+
+    protected virtual void OnEnable()
+    {
+        _remainingTime = _time;
+        StartCoroutine(Deactivate());
+    }
+
+    /// <summary>
+    /// Waits 1 s per tick, or 0.1 s once under 1 s remains, subtracting 1 each tick: 3.5 ends after
+    /// 3.1 s.
+    /// </summary>
+    private IEnumerator Deactivate()
+    {
+        while (_remainingTime > 0)
+        {
+            float waitTime = _remainingTime < 1 && _remainingTime >= 0 ? 0.1f : 1f;
+            yield return new WaitForSeconds(waitTime);
+            _remainingTime--;
+        }
+
+        _event.Invoke();
+
+        // Read before deactivation so the destroy choice follows the flag as it was then.
+        bool destroyFlag = _destroyObject;
+        gameObject.SetActive(false);
+
+        if (destroyFlag)
+            Destroy(gameObject);
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace _Scripts
+{
+    /// <summary>
+    /// Has no behaviour.
+    /// </summary>
+    public class ModuleSelectionOverview : MonoBehaviour
+    { 
+        // Start is called before the first frame update
+        void Start()
+        {
+            
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+            
+        }
+    }
+}
