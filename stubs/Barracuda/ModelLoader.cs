@@ -1,0 +1,24 @@
+// Stand-in for Unity Barracuda's ModelLoader: reads the ONNX output names with ONNX Runtime.
+using System;
+using System.Collections.Generic;
+using Microsoft.ML.OnnxRuntime;
+
+namespace Unity.Barracuda
+{
+    public static class ModelLoader
+    {
+        public static Model Load(NNModel asset)
+        {
+            if (asset == null) throw new ArgumentNullException(nameof(asset));
+            if (asset.modelData == null || asset.modelData.Length == 0)
+                throw new ArgumentException("NNModel has no ONNX bytes.", nameof(asset));
+
+            using var session = new InferenceSession(asset.modelData);
+            return new Model
+            {
+                outputs = new List<string>(session.OutputNames),
+                onnxBytes = asset.modelData,
+            };
+        }
+    }
+}
