@@ -18,16 +18,17 @@ public class Deactivate_System : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits 1 s per tick, or 0.1 s once under 1 s remains, subtracting 1 each tick: 3.5 ends after
-    /// 3.1 s.
+    /// Waits 1 s per tick, or 0.1 s once under 1 s remains, subtracting the time waited each tick:
+    /// 3.5 ends after 3.5 s.
     /// </summary>
     private IEnumerator Deactivate()
     {
         while (_remainingTime > 0)
         {
             float waitTime = _remainingTime < 1 && _remainingTime >= 0 ? 0.1f : 1f;
+            float waitStart = Time.time;
             yield return new WaitForSeconds(waitTime);
-            _remainingTime--;
+            _remainingTime -= Time.time - waitStart;
         }
 
         _event.Invoke();
