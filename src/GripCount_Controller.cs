@@ -21,6 +21,9 @@ public class GripCount_Controller : MonoBehaviour
 
     void Start()
     {
+        runtimeModel = ModelLoader.Load(leftHandModelAsset);
+        worker = WorkerFactory.CreateWorker(WorkerFactory.Type.Auto, runtimeModel);
+        outputLayerName = runtimeModel.outputs[runtimeModel.outputs.Count - 1];
         count = 0;
         UpdateCountText();
     }
