@@ -23,8 +23,8 @@ public class HandTrackingSphere_Controller : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Averages the local positions of the first 20 landmark children; fewer than 20 children
-    /// throws.
+    /// Averages the local positions of the first 20 landmarks, the children of the hand's child 0;
+    /// fewer than 20 landmarks throws.
     /// </summary>
     private void MoveSphereToHand(GameObject handLandmark) {
         Vector3 averagePosition = Vector3.zero;
@@ -32,7 +32,7 @@ public class HandTrackingSphere_Controller : MonoBehaviour {
         // Calculate average Vector position
         for (int i = 0; i < 20; i++)
         {
-            Transform child = handLandmark.transform.GetChild(i);
+            Transform child = handLandmark.transform.GetChild(0).GetChild(i);
             averagePosition += child.localPosition;
         }
         averagePosition /= 20.0f;

@@ -191,7 +191,8 @@ public class TherapyModule1_Controller : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds a temporary trigger collider to each of 20 landmarks to test overlap, then removes it.
+    /// Adds a temporary trigger collider to each of 20 landmarks to test overlap, then removes it;
+    /// any landmark that overlaps counts.
     /// </summary>
     private void HandleHandTracking(GameObject selectedHandLandmark)
     {
@@ -205,7 +206,7 @@ public class TherapyModule1_Controller : MonoBehaviour
             tempCollider.radius = 10;
             tempCollider.isTrigger = true;
 
-            detectedOverlap = tempCollider.OverlapCollider(default, new List<Collider2D>()) > 0;
+            detectedOverlap |= tempCollider.OverlapCollider(default, new List<Collider2D>()) > 0;
 
             Destroy(tempCollider);
         }

@@ -269,8 +269,7 @@ namespace _Scripts
 
         /// <summary>
         /// The first 20 points under the hand annotation each get a temporary 2D trigger circle of
-        /// radius 10, and overlaps are tested against it. The result reflects only the last point
-        /// tested, because the flag is reset inside the loop.
+        /// radius 10, and overlaps are tested against it. Any point that overlaps counts.
         /// </summary>
         void BounceSphereDettection(GameObject selectedHandLandmark)
         {
@@ -293,7 +292,6 @@ namespace _Scripts
                 circleCollider2D.radius = 10;
                 circleCollider2D.isTrigger = true;
 
-                detectedOverlap = false; 
 
 
                 if (circleCollider2D.OverlapCollider(noFilter, colliders) > 0)

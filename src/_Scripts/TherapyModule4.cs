@@ -164,12 +164,13 @@ namespace _Scripts
 
                 try
                 {
-                    // The cyan first landmark marks a right hand. The right hand needs only the
-                    // overlap, with no gesture prediction.
+                    // The cyan first landmark marks a right hand. The right hand needs the overlap
+                    // and the right model's class 0, as the left does.
                     if (CompareColors(handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).GetComponent<PointAnnotation>()._color, new Color(0, 0.85f, 0.9f, 1))
                     && handLandmarksAnnotation.transform.GetChild(0).gameObject.activeInHierarchy
                     && detectRightHand == true
-                    && SphereOverlapDettection(handLandmarksAnnotation.transform.GetChild(0).gameObject) == true)
+                    && SphereOverlapDettection(handLandmarksAnnotation.transform.GetChild(0).gameObject) == true
+                    && PredictRight(handLandmarksAnnotation.transform.GetChild(0).gameObject) == 0)
                     {
                         MoveRandomlyTeleportingSphere(handLandmarksAnnotation.transform.GetChild(0).gameObject);
                     }
@@ -183,7 +184,8 @@ namespace _Scripts
                     if (CompareColors(handLandmarksAnnotation.transform.GetChild(1).gameObject.transform.GetChild(0).transform.GetChild(0).GetComponent<PointAnnotation>()._color, new Color(0, 0.85f, 0.9f, 1))
                     && handLandmarksAnnotation.transform.GetChild(1).gameObject.activeInHierarchy
                     && detectRightHand == true
-                    && SphereOverlapDettection(handLandmarksAnnotation.transform.GetChild(1).gameObject) == true)
+                    && SphereOverlapDettection(handLandmarksAnnotation.transform.GetChild(1).gameObject) == true
+                    && PredictRight(handLandmarksAnnotation.transform.GetChild(1).gameObject) == 0)
                     {
                         MoveRandomlyTeleportingSphere(handLandmarksAnnotation.transform.GetChild(1).gameObject);
                     }

@@ -40,8 +40,8 @@ namespace _Scripts
                 countDown.text = Mathf.Round(time).ToString();
                 if (time < 0)
                 {
-                    // beginCountdown is never cleared here, so the countdown repeats every 3
-                    // seconds and restarts the game each time.
+                    // Cleared so the countdown runs once per BeginCountdown.
+                    beginCountdown = false;
                     time = 3;
 
                     for (int i = 0; i < setTheseToActive.Length; i++)
