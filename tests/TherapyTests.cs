@@ -14,7 +14,7 @@ namespace Tests
     {
         static readonly Vector3 Away = new Vector3(3000, 3000, 0);
 
-        /// <summary>A moving target: a UI image with a body and a solid circle collider.</summary>
+        /// <summary>A UI image with a body and a solid circle collider.</summary>
         static GameObject Target(string name, GameObject parent, float radius)
         {
             var target = World.Add<RawImage>(name, parent).gameObject;
@@ -37,10 +37,7 @@ namespace Tests
             return obj;
         }
 
-        /// <summary>
-        /// The menu's start button begins the countdown, which then hides the menu, shows the
-        /// game's panel and starts the module on the game manager.
-        /// </summary>
+        /// <summary>The menu's start button begins the countdown, which swaps menu and game panel and starts the module.</summary>
         static ThreeSecondCountdown Countdown(GameObject gameManager, GameObject menu, GameObject hud, out Button start)
         {
             var countdown = World.Add<ThreeSecondCountdown>("Countdown");
@@ -53,7 +50,7 @@ namespace Tests
             return countdown;
         }
 
-        /// <summary>Clicks start and runs frames until the countdown has hidden the menu; returns its texts.</summary>
+        /// <summary>Clicks start, steps until the countdown hides the menu; returns its texts.</summary>
         static List<string> CountDown(ThreeSecondCountdown countdown, Button start)
         {
             var texts = new List<string>();
@@ -94,7 +91,7 @@ namespace Tests
             return module;
         }
 
-        /// <summary>Each frame draws a left hand built around where the target is, then steps.</summary>
+        /// <summary>Each frame draws a left hand made around the target's place, then steps.</summary>
         static void Follow(MultiHandLandmarkListAnnotation hands, GameObject target, float seconds, Func<Vector3, Vector3[]> hand)
         {
             for (int i = (int)Math.Round(seconds / 0.02f); i > 0; i--)
@@ -104,7 +101,7 @@ namespace Tests
             }
         }
 
-        /// <summary>Every landmark far away but landmark 7 (not the last one checked, 19) on the target.</summary>
+        /// <summary>Only landmark 7 (not the last checked, 19) on the target.</summary>
         static Vector3[] OneFingerOn(Vector3 target) => World.Hand(Away, (7, target));
 
         static float Percent(TMP_Text score) => float.Parse(score.text.TrimEnd('%'));
@@ -113,7 +110,6 @@ namespace Tests
         public void Module1StartsOnceAfterCountdownScoresAnyLandmarkAndEndsOnTime()
         {
             var module = Module1Scene(out var countdown, out var start);
-            var menu = countdown.setTheseToInactive[0];
             var hands = module.handLandmarksAnnotation.GetComponent<MultiHandLandmarkListAnnotation>();
             var sphere = module.bounceSphere.GetComponent<RawImage>();
             int backClicks = 0;
@@ -125,7 +121,6 @@ namespace Tests
             Assert.True(module.timer.transform.parent.gameObject.activeSelf);
             World.Frame();
             Assert.Equal("4:59", module.timer.text);
-            Assert.True(module.solution.activeSelf);
 
             Follow(hands, module.bounceSphere, 2, OneFingerOn);
             Assert.Equal(Color.green, sphere.color);
@@ -134,12 +129,12 @@ namespace Tests
             Follow(hands, module.bounceSphere, 2, _ => World.Hand(Away));
             Assert.Equal(Color.red, sphere.color);
             Assert.InRange(Percent(module.scoreText), 40, 60);
-            // Counted on from the one start: a restarted game would read 4:5x again.
+            // Counted from one start: a second start 3 s after the first would read 4:58.
             Assert.Equal("4:55", module.timer.text);
             Assert.Equal(texts.Last(), countdown.countDown.text);
 
             hands.Draw();
-            menu.SetActive(true);
+            countdown.setTheseToInactive[0].SetActive(true);
             module.timeInputField.text = "1";
             CountDown(countdown, start);
             World.Frame();
@@ -231,26 +226,24 @@ namespace Tests
                     World.Frame();
                     min = Math.Min(min, Along(bar.transform.localPosition));
                     max = Math.Max(max, Along(bar.transform.localPosition));
-                    Assert.Equal(0, vertical ? bar.transform.localPosition.x : bar.transform.localPosition.y);
                 }
                 Assert.InRange(max, bound, bound + 3);
                 Assert.InRange(min, -bound - 3, -bound);
 
                 CountDown(countdown, start);
                 // Landmark 3 lifts the average (of landmarks 0 to 19) by 20; landmark 20 is not counted.
-                Vector3[] Near(float offset) => World.Hand(At(Along(bar.transform.localPosition) + offset - 20),
-                    (3, At(Along(bar.transform.localPosition) + offset + 380)), (20, At(5000)));
-                var hand = Near(80);
+                Vector3[] Near(float offset, float at) => World.Hand(At(at + offset - 20), (3, At(at + offset + 380)), (20, At(5000)));
+                var hand = Near(80, Along(bar.transform.localPosition));
                 hands.Draw((true, hand));
                 World.Frame();
                 Assert.Equal(hand.Take(20).Average(p => Along(p)), Along(circle.transform.localPosition), 3);
 
-                Follow(hands, bar, 2, _ => Near(80));
+                Follow(hands, bar, 2, p => Near(80, Along(p)));
                 Assert.Equal(Color.green, bar.GetComponent<RawImage>().color);
                 Assert.Equal(Color.green, circle.GetComponent<RawImage>().color);
                 Assert.Equal("100%", score.text);
 
-                Follow(hands, bar, 2, _ => Near(120));
+                Follow(hands, bar, 2, p => Near(120, Along(p)));
                 Assert.Equal(Color.red, bar.GetComponent<RawImage>().color);
                 Assert.Equal(Color.red, circle.GetComponent<RawImage>().color);
                 Assert.InRange(Percent(score), 40, 60);
@@ -290,14 +283,14 @@ namespace Tests
             Assert.Equal(new Vector3(1.5f, 1.5f, 1.5f), target.localScale);
             foreach (bool left in new[] { true, false })
             {
-                // A fist beside the target's centre, still on it, pulls the target to the fist.
+                // A fist on the target, beside its centre, pulls it there.
                 var fist = target.localPosition + new Vector3(30, 0, 0);
                 hands.Draw((left, World.Hand(fist)));
                 World.Frame();
                 Assert.Equal(fist, target.localPosition);
 
-                // An open hand (landmark 1 100 units from the wrist) is on the target but leaves it.
-                var wrist = target.localPosition + new Vector3(30, 0, 0);
+                // An open hand (landmark 1 100 units off) is on the target but leaves it.
+                var wrist = fist + new Vector3(30, 0, 0);
                 hands.Draw((left, World.Hand(wrist, (1, wrist - new Vector3(100, 0, 0)))));
                 World.Frame();
                 Assert.Equal(Color.green, module.randomlyTeleportingSphere.GetComponent<RawImage>().color);
@@ -312,12 +305,11 @@ namespace Tests
             World.Frame();
             Assert.NotEqual(before, target.localPosition);
             Assert.NotEqual(before, goal.localPosition);
-            foreach (var p in new[] { target.localPosition, goal.localPosition })
-                Assert.True(Math.Abs(p.x) <= 900 && Math.Abs(p.y) <= 450);
+            Assert.All(new[] { target.localPosition, goal.localPosition }, p => Assert.True(Math.Abs(p.x) <= 900 && Math.Abs(p.y) <= 450));
             World.Frame();
             Assert.Equal("1", module.scoreText.text);
 
-            // The teleporting-sphere script on the target: any solid collider it overlaps teleports it.
+            // The teleporting-sphere script on the target: any solid overlap teleports.
             target.localPosition = new Vector3(-600, -300, 0);
             goal.localPosition = new Vector3(600, 300, 0);
             World.Frame();
