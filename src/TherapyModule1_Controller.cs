@@ -181,7 +181,7 @@ public class TherapyModule1_Controller : MonoBehaviour
     {
         try
         {
-            return CompareColors(hand.transform.GetChild(0).GetComponent<PointAnnotation>()._color, targetColor) &&
+            return CompareColors(hand.transform.GetChild(0).GetChild(0).GetComponent<PointAnnotation>()._color, targetColor) &&
                    hand.activeInHierarchy && detect;
         }
         catch

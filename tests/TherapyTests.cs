@@ -146,7 +146,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Module1ControllerRunsFiveMinutesFromDropdownAndEndsThroughBackButton()
+        public void Module1ControllerRunsFiveMinutesFromDropdownScoresTheHandAndEndsThroughBackButton()
         {
             World.New();
             var canvas = World.Obj("Canvas");
@@ -174,8 +174,14 @@ namespace Tests
             World.Run(1);
             Assert.Equal("0%", controller.scoreText.text);
 
+            var hands = controller.handLandmarksAnnotation.GetComponent<MultiHandLandmarkListAnnotation>();
+            Follow(hands, controller.bounceSphere, 1, OneFingerOn);
+            Assert.Equal(Color.green, controller.bounceSphere.GetComponent<RawImage>().color);
+            Assert.Equal("100%", controller.scoreText.text);
+            hands.Draw();
+
             // Each minute counts down from 59, so the 5 minutes end after about 295 s.
-            World.Run(293);
+            World.Run(292);
             Assert.Equal(0, backClicks);
             World.Run(2);
             Assert.Equal(1, backClicks);
