@@ -19,48 +19,54 @@ var frames = File.ReadAllLines(args[0]).Where(l => l.Trim().Length > 0).Select(P
 Console.SetOut(TextWriter.Null);
 var output = new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true };
 
-var root = new GameObject("Canvas", typeof(RectTransform));
+var root = new GameObject("Root", typeof(RectTransform));
 root.SetActive(false);
-GameObject Make(string name)
+GameObject Make(string name, GameObject parent = null, bool active = true)
 {
     var go = new GameObject(name, typeof(RectTransform));
-    go.transform.SetParent(root.transform, false);
+    go.transform.SetParent((parent ?? root).transform, false);
+    go.SetActive(active);
     return go;
 }
-T Add<T>(string name) where T : Component => Make(name).AddComponent<T>();
+T Add<T>(string name, GameObject parent = null) where T : Component => Make(name, parent).AddComponent<T>();
 
+// Therapy Module 1's scene: the game manager, the bouncing sphere and the hand annotation on one
+// canvas, a menu with the sliders, the minutes field and the start button, a game panel with
+// timer, score and back button (whose click stops the game), and the countdown.
+var canvas = Make("Canvas");
+var menu = Make("Menu", canvas);
+var hud = Make("GamePanel", canvas, false);
 var module = Add<TherapyModule1>("GameManager");
-module.bounceSphere = Make("BounceSphere");
+module.bounceSphere = Add<RawImage>("BounceSphere", canvas).gameObject;
 module.bounceSphere.AddComponent<Rigidbody2D>();
 module.bounceSphere.AddComponent<CircleCollider2D>().radius = 50;
-module.bounceSphere.AddComponent<RawImage>();
-module.speedSlider = Make("SpeedSlider");
-module.speedSlider.AddComponent<Slider>().value = 200;
-module.bounceSphere.SetActive(false);
-module.sizeSlider = Make("SizeSlider");
-module.sizeSlider.AddComponent<Slider>().value = 1;
-module.solution = Make("Solution");
-module.solution.SetActive(false);
-module.timeInputField = Add<TMP_InputField>("MinutesField");
+module.speedSlider = Add<Slider>("SpeedSlider", menu).gameObject;
+module.speedSlider.GetComponent<Slider>().value = 20;
+module.sizeSlider = Add<Slider>("SizeSlider", menu).gameObject;
+module.sizeSlider.GetComponent<Slider>().value = 1;
+module.timeInputField = Add<TMP_InputField>("MinutesField", menu);
 module.timeInputField.text = args.Length > 1 ? args[1] : "1";
-module.timer = Add<TextMeshProUGUI>("Timer");
-module.scoreText = Add<TextMeshProUGUI>("Score");
-module.backButton = Add<Button>("BackButton");
+module.timer = Add<TextMeshProUGUI>("Timer", hud);
+module.scoreText = Add<TextMeshProUGUI>("Score", hud);
+module.solution = Make("Solution", canvas, false);
+module.backButton = Add<Button>("BackButton", hud);
+module.backButton.onClick.AddListener(module.StopGame);
 bool ended = false;
-module.backButton.onClick.AddListener(() => { module.StopGame(); ended = true; });
-var hands = Add<MultiHandLandmarkListAnnotation>("HandLandmarks");
+module.backButton.onClick.AddListener(() => ended = true);
+var hands = Add<MultiHandLandmarkListAnnotation>("HandLandmarks", canvas);
 hands.leftLandmarkColor = new Color(1f, 0.56f, 0.04f, 1f);
 hands.rightLandmarkColor = new Color(0f, 0.85f, 0.9f, 1f);
 module.handLandmarksAnnotation = hands.gameObject;
-
-var countdown = Add<ThreeSecondCountdown>("CountdownPanel");
-countdown.countDown = Add<TextMeshProUGUI>("CountdownText");
+var countdown = Add<ThreeSecondCountdown>("Countdown");
+countdown.countDown = Add<TextMeshProUGUI>("CountdownText", countdown.gameObject);
 countdown.gameManager = module.gameObject;
-countdown.setTheseToActive = new[] { module.bounceSphere };
-countdown.setTheseToInactive = new[] { countdown.gameObject };
+countdown.setTheseToInactive = new[] { menu };
+countdown.setTheseToActive = new[] { hud };
+var start = Add<Button>("StartButton", menu);
+start.onClick.AddListener(countdown.BeginCountdown);
 root.SetActive(true);
 
-countdown.BeginCountdown();
+start.onClick.Invoke();
 for (int frame = 0; !ended; frame++)
 {
     hands.Draw(frames[frame % frames.Length]);

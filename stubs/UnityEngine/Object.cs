@@ -95,7 +95,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
-                    if (!engineType && (!serialized || f.IsNotSerialized)) continue;
+                    if (!engineType && !serialized) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
