@@ -32,10 +32,10 @@ namespace _Scripts
                     Destroy(gameObject, 0.25f);
                 }
 
-                // Note this destroys the border object hit, not the projectile.
+                // At the border the projectile goes; the border stays.
                 if (col.tag == "WorldBorder")
                 {
-                    Destroy(col.gameObject);
+                    Destroy(gameObject);
                 }
             }
         }

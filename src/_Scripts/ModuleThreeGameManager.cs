@@ -3,7 +3,7 @@ using UnityEngine;
 namespace _Scripts
 {
     /// <summary>
-    /// Speeds up the music during play and logs game over once every building is active.
+    /// Speeds up the music during play and logs game over once every building is down (inactive).
     /// </summary>
     public class ModuleThreeGameManager : MonoBehaviour
     {
@@ -26,11 +26,11 @@ namespace _Scripts
 
             }
 
-            // An empty buildings array also counts as all active.
+            // An empty buildings array also counts as all down.
             float k = 0;
             foreach (GameObject building in this.buildings)
             {
-                if (building.activeSelf)
+                if (!building.activeSelf)
                 {
                     k += 1;
                 }
