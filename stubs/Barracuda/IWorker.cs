@@ -13,7 +13,7 @@ namespace Unity.Barracuda
 
     internal sealed class OnnxWorker : IWorker
     {
-        private InferenceSession _session;
+        private readonly InferenceSession _session;
         private readonly Dictionary<string, Tensor> _outputs = new Dictionary<string, Tensor>();
 
         internal OnnxWorker(byte[] onnxBytes)
@@ -23,9 +23,7 @@ namespace Unity.Barracuda
 
         public void Execute(Tensor input)
         {
-            if (_session == null) throw new ObjectDisposedException(nameof(IWorker));
-            if (input == null) throw new ArgumentNullException(nameof(input));
-            ClearOutputs();
+            _outputs.Clear();
 
             float[] data = input.ToReadOnlyArray();
             using var inputValue = OrtValue.CreateTensorValueFromMemory(
@@ -41,27 +39,12 @@ namespace Unity.Barracuda
                 int batch = shape.Length > 0 ? (int)shape[0] : 1;
                 ReadOnlySpan<float> values = value.GetTensorDataAsSpan<float>();
                 int channels = batch == 0 ? 0 : values.Length / batch;
-                _outputs[_session.OutputNames[k]] = new Tensor(batch, channels, values.ToArray(), _session.OutputNames[k]);
+                _outputs[_session.OutputNames[k]] = new Tensor(batch, channels, values.ToArray());
             }
         }
 
-        public Tensor PeekOutput(string name)
-        {
-            if (_outputs.TryGetValue(name, out Tensor tensor)) return tensor;
-            throw new ArgumentException($"No output named '{name}' (has Execute run?).", nameof(name));
-        }
+        public Tensor PeekOutput(string name) => _outputs[name];
 
-        public void Dispose()
-        {
-            ClearOutputs();
-            _session?.Dispose();
-            _session = null;
-        }
-
-        private void ClearOutputs()
-        {
-            foreach (Tensor t in _outputs.Values) t.Dispose();
-            _outputs.Clear();
-        }
+        public void Dispose() => _session.Dispose();
     }
 }

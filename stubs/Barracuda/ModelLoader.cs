@@ -1,5 +1,4 @@
 // Stand-in for Unity Barracuda's ModelLoader: reads the ONNX output names with ONNX Runtime.
-using System;
 using System.Collections.Generic;
 using Microsoft.ML.OnnxRuntime;
 
@@ -9,10 +8,6 @@ namespace Unity.Barracuda
     {
         public static Model Load(NNModel asset)
         {
-            if (asset == null) throw new ArgumentNullException(nameof(asset));
-            if (asset.modelData == null || asset.modelData.Length == 0)
-                throw new ArgumentException("NNModel has no ONNX bytes.", nameof(asset));
-
             using var session = new InferenceSession(asset.modelData);
             return new Model
             {

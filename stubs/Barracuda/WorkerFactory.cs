@@ -1,6 +1,4 @@
 // Stand-in for Unity Barracuda's WorkerFactory: every worker runs on ONNX Runtime's CPU provider.
-using System;
-
 namespace Unity.Barracuda
 {
     public static class WorkerFactory
@@ -10,10 +8,6 @@ namespace Unity.Barracuda
             Auto,
         }
 
-        public static IWorker CreateWorker(Type type, Model model)
-        {
-            if (model == null) throw new ArgumentNullException(nameof(model));
-            return new OnnxWorker(model.onnxBytes);
-        }
+        public static IWorker CreateWorker(Type type, Model model) => new OnnxWorker(model.onnxBytes);
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for TextMeshPro: texts keep their string, colour and font style.
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -13,12 +14,12 @@ namespace TMPro
 
     public class TextMeshProUGUI : TMP_Text { }
 
-    public class TMP_InputField : Selectable
+    public class TMP_InputField : Behaviour
     {
         public string text { get; set; } = "";
     }
 
-    public class TMP_Dropdown : Selectable
+    public class TMP_Dropdown : Behaviour
     {
         public int value { get; set; }
     }

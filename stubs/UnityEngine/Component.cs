@@ -15,7 +15,6 @@ namespace UnityEngine
         public string tag { get => gameObjectValue.tag; set => gameObjectValue.tag = value; }
         public T GetComponent<T>() => gameObjectValue.GetComponent<T>();
         public Component GetComponent(Type type) => gameObjectValue.GetComponent(type);
-        public Component GetComponent(string type) => gameObjectValue.GetComponent(type);
 
         /// <summary>Stand-in hook: called once when AddComponent adds this component.</summary>
         internal virtual void OnAdded() { }
@@ -81,16 +80,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in EngineLoop.coroutines) if (c.owner == this && c.root == routine) c.done = true;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in EngineLoop.coroutines) if (c.owner == this) c.done = true;
@@ -103,51 +92,31 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A running coroutine: its iterator stack and what it waits for.</summary>
+    /// <summary>A running coroutine and when it resumes.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
-        private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        private readonly IEnumerator routine;
         internal bool done;
         private long resumeFrame;
         private double resumeTime;
-        private Coroutine waitingFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
-            stack.Push(routine);
+            this.routine = routine;
         }
 
-        internal bool Due => !done && EngineLoop.frame >= resumeFrame && EngineLoop.now >= resumeTime - 1e-6
-                             && (waitingFor == null || waitingFor.done);
+        internal bool Due => !done && EngineLoop.frame >= resumeFrame && EngineLoop.now >= resumeTime - 1e-6;
 
+        /// <summary>Runs to the next yield: null resumes next frame, WaitForSeconds once that much game time has passed.</summary>
         internal void Advance()
         {
-            waitingFor = null;
-            while (!done)
-            {
-                if (!owner || !owner.gameObject.activeInHierarchy) { done = true; return; }
-                var top = stack.Peek();
-                bool moved;
-                try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); done = true; return; }
-                if (!moved)
-                {
-                    stack.Pop();
-                    if (stack.Count == 0) done = true;
-                    continue;
-                }
-                switch (top.Current)
-                {
-                    case IEnumerator nested: stack.Push(nested); continue;
-                    case WaitForSeconds wait: resumeTime = EngineLoop.now + wait.seconds; resumeFrame = EngineLoop.frame + 1; return;
-                    case Coroutine other: waitingFor = other; resumeFrame = EngineLoop.frame + 1; return;
-                    default: resumeFrame = EngineLoop.frame + 1; return;
-                }
-            }
+            if (!owner || !owner.gameObject.activeInHierarchy) { done = true; return; }
+            try { done = !routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); done = true; return; }
+            resumeFrame = EngineLoop.frame + 1;
+            resumeTime = routine.Current is WaitForSeconds wait ? EngineLoop.now + wait.seconds : 0;
         }
     }
 

@@ -10,10 +10,7 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
     }
 
-    public class ConstantForce2D : Behaviour
-    {
-        public Vector2 force { get; set; }
-    }
+    public class ConstantForce2D : Behaviour { }
 
     /// <summary>The 3D sphere collider that the landmark points may carry; only looked up and destroyed.</summary>
     public class SphereCollider : Component { }
@@ -114,8 +111,6 @@ namespace UnityEngine
         {
             foreach (var body in EngineLoop.objects.ToArray().Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Rigidbody2D>()).Where(b => b != null))
             {
-                var force = body.GetComponent<ConstantForce2D>();
-                if (force != null && force.enabled) body.velocity = new Vector2(body.velocity.x + force.force.x * step, body.velocity.y + force.force.y * step);
                 body.transform.position += (Vector3)body.velocity * step;
             }
             var colliders = AllColliders().ToList();

@@ -20,7 +20,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
@@ -40,10 +39,10 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Queue(ByName(sceneName), mode);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(ByIndex(sceneBuildIndex), mode);
 
-        private static Scene ByName(string name) => new Scene { name = name, buildIndex = BuildScenes.IndexOf(name) };
+        private static Scene ByName(string name) => new Scene { name = name };
 
         private static Scene ByIndex(int index) => index >= 0 && index < BuildScenes.Count
-            ? new Scene { name = BuildScenes[index], buildIndex = index }
+            ? new Scene { name = BuildScenes[index] }
             : throw new ArgumentException("Scene with build index " + index + " is not in the build settings");
 
         private static AsyncOperation Queue(Scene scene, LoadSceneMode mode)

@@ -13,7 +13,7 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
         public Quaternion rotation { get; set; } = Quaternion.identity;
-        public Transform parent { get => parentValue; set => SetParent(value); }
+        public Transform parent => parentValue;
         public int childCount => children.Count;
 
         public Vector3 lossyScale => parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale);

@@ -19,16 +19,14 @@ namespace UnityEngine.UI
         public Texture texture { get; set; }
     }
 
-    public class Selectable : Behaviour { }
-
-    public class Button : Selectable
+    public class Button : Behaviour
     {
         public Button.ButtonClickedEvent onClick { get; set; } = new Button.ButtonClickedEvent();
 
         public class ButtonClickedEvent : UnityEvent { }
     }
 
-    public class Slider : Selectable
+    public class Slider : Behaviour
     {
         public float value { get; set; }
     }
@@ -59,21 +57,17 @@ namespace UnityEngine.Events
         private UnityAction listeners;
 
         public void AddListener(UnityAction call) => listeners += call;
-        public void RemoveListener(UnityAction call) => listeners -= call;
         public void Invoke() => listeners?.Invoke();
     }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData { }
+    public class PointerEventData { }
 
-    public class PointerEventData : BaseEventData { }
-
-    public interface IEventSystemHandler { }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 }
 
 namespace UnityEngine.Assertions
