@@ -183,7 +183,7 @@ namespace Tests
             cannon.transform.localPosition = new Vector3(-500, -300, 0);
             cannon.handLandmarksAnnotation = hands.gameObject;
             cannon.projectile = shotPrefab;
-            cannon.speed = 0.5f;
+            cannon.speed = 0.7f;
             var building1 = Box("Building1", "Building", new Vector3(-300, -400, 0), new Vector2(40, 40), false, canvas);
             var building2 = Box("Building2", "Building", new Vector3(300, -400, 0), new Vector2(40, 40), false, canvas);
             var terrain = Box("Terrain", "Terrain", new Vector3(0, -600, 0), new Vector2(2000, 20), false, canvas);
@@ -196,6 +196,11 @@ namespace Tests
             List<GameObject> Kids(GameObject parent, string name) =>
                 parent.transform.Cast<Transform>().Select(t => t.gameObject).Where(o => o.name == name).ToList();
             Vector2 Velocity(GameObject o) => o.GetComponent<Rigidbody2D>().velocity;
+            float ShotAt(int count)
+            {
+                for (int i = 0; i < 100 && Kids(canvas, "Projectile").Count < count; i++) World.Frame();
+                return Time.time;
+            }
 
             // The ship moves, and turns back at each bound.
             World.Frame();
@@ -227,14 +232,14 @@ namespace Tests
             hands.Draw((true, Hand(-200, 0)));
             World.Frame();
             Assert.Equal(45f, cannon.transform.rotation.eulerAngles.z, 3);
-            World.Run(0.6f);
+            float first = ShotAt(1);
             var a = Assert.Single(Kids(canvas, "Projectile"));
             Assert.Equal(100f, Velocity(a).x, 2);
             Assert.Equal(100f, Velocity(a).y, 2);
             hands.Draw((false, Hand(-800, 0)));
             World.Frame();
             Assert.Equal(135f, cannon.transform.rotation.eulerAngles.z, 3);
-            World.Run(0.4f);
+            Assert.InRange(ShotAt(2) - first, 0.68f, 0.72f);
             var b = Kids(canvas, "Projectile")[1];
             Assert.Equal(-100f, Velocity(b).x, 2);
             Assert.Equal(100f, Velocity(b).y, 2);
@@ -278,6 +283,7 @@ namespace Tests
             World.Frame();
             Assert.False(bombs[2]);
             Assert.True(terrain.activeSelf);
+            ShotAt(1);
             var shot = Kids(canvas, "Projectile").Last();
             shot.transform.position = bombs[3].transform.position;
             World.Frame();

@@ -173,8 +173,9 @@ namespace Tests
             Assert.Contains("No AudioSource found on Plain", World.Log.ToString());
             Assert.Same(values.soundOnSprite, image.sprite);
 
+            music.Play();
             button.onClick.Invoke();
-            Assert.False(music.enabled || effects.enabled);
+            Assert.False(music.enabled || effects.enabled || music.isPlaying);
             Assert.Same(values.soundOffSprite, image.sprite);
             Assert.Equal(new Color(1, 0, 0), image.color);
 

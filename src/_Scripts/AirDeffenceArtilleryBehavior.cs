@@ -104,9 +104,8 @@ namespace _Scripts
             // speed is the reload interval in seconds, not a movement speed.
             if (elapsed >= speed)
             {
-                // Remainder modulo 0.4 keeps a little overshoot; with speed above 0.4 the next
-                // shot then waits almost the full interval.
-                elapsed = elapsed % 0.4f;
+                // Remainder modulo speed keeps the overshoot, so shots stay `speed` seconds apart.
+                elapsed = elapsed % speed;
 
                 float velocity = 100f;
                 GameObject ball=Instantiate(projectile, transform.position, transform.rotation, GameObject.Find("Main Canvas").transform);

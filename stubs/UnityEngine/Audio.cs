@@ -18,5 +18,8 @@ namespace UnityEngine
             isPlaying = true;
             PlayCount++;
         }
+
+        /// <summary>A disabled or deactivated source stops sounding, as in the engine.</summary>
+        private void OnDisable() => isPlaying = false;
     }
 }
