@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using _Scripts;
@@ -28,17 +29,44 @@ namespace Tests
             prediction.detectLeftHand = true;
             prediction.handLandmarksAnnotation = hands.gameObject;
             prediction.currentGestureText = World.Add<TextMeshProUGUI>("Gesture");
+            var both = World.Add<GesturePrediction>("Both");
+            both.leftHandModelAsset = World.Model();
+            both.rightHandModelAsset = ThumbsUpFistModel();
+            both.detectLeftHand = both.detectRightHand = true;
+            both.handLandmarksAnnotation = hands.gameObject;
+            both.currentGestureText = World.Add<TextMeshProUGUI>("BothGesture");
             World.Play();
 
             hands.Draw((true, Fist));
             World.Frame();
             Assert.Equal("Fistbump", prediction.currentGestureText.text);
+            Assert.Equal("Fistbump", both.currentGestureText.text);
             hands.Draw((true, Okay));
             World.Frame();
             Assert.Equal("Okay", prediction.currentGestureText.text);
             hands.Draw((false, Fist));
             World.Run(0.1f);
             Assert.Equal("Okay", prediction.currentGestureText.text);
+            Assert.Equal("Thumbs Up", both.currentGestureText.text);
+
+            // Landmark 20 gives inputs 38 and 39, which the placeholder maps to gestures 7 and 8.
+            hands.Draw((true, World.Hand(Vector3.zero, (20, new Vector3(-100, 0, 0)))));
+            World.Frame();
+            Assert.Equal("Rad Dawg", prediction.currentGestureText.text);
+            hands.Draw((false, World.Hand(Vector3.zero, (20, new Vector3(0, -100, 0)))));
+            World.Frame();
+            Assert.Equal("Looser", both.currentGestureText.text);
+        }
+
+        /// <summary>The placeholder model with its bias moved from gesture 0 to gesture 2, so a fist reads "Thumbs Up".</summary>
+        private static Unity.Barracuda.NNModel ThumbsUpFistModel()
+        {
+            var model = World.Model();
+            var one = BitConverter.GetBytes(1f);
+            int bias = model.modelData.AsSpan().LastIndexOf(one);
+            one.CopyTo(model.modelData, bias + 8);
+            Array.Clear(model.modelData, bias, 4);
+            return model;
         }
 
         [Fact]
@@ -103,6 +131,9 @@ namespace Tests
             World.Frame();
             Assert.Same(program.gestureSprites[2], image.overrideSprite);
             Assert.Equal(2, program.verbalInstructions.PlayCount);
+            hands.Draw((true, Little(-100, 0)), (false, Little(0, -100)));
+            Assert.Equal((7, 8), (program.PredictLeft(hands.transform.GetChild(0).gameObject),
+                program.PredictRight(hands.transform.GetChild(1).gameObject)));
             hands.Draw();
 
             program.HideHands();
@@ -133,6 +164,9 @@ namespace Tests
             Assert.True(program.fadeOutBlack.color.a > 0.98f && program.fadeOutBlack.color.r == 0);
             Assert.Equal("ModuleSelectionOverview", SceneManager.GetActiveScene().name);
         }
+
+        /// <summary>A fist with only landmark 20, the little finger's tip, moved.</summary>
+        private static Vector3[] Little(float x, float y) => World.Hand(Vector3.zero, (20, new Vector3(x, y, 0)));
 
         private static GameObject Item(string name, string tag, Vector3 at)
         {
@@ -186,6 +220,9 @@ namespace Tests
             World.Run(0.1f);
             Assert.Equal(new Vector3(0.3f, 0.2f, 0), duck.transform.position);
             Assert.Equal(0, grip.soundEffects.PlayCount);
+            hands.Draw((true, Little(-100, 0)), (false, Little(0, -100)));
+            World.Frame();
+            Assert.False(grip.isBeingGripped);
 
             hands.Draw((true, Fist));
             World.Frame();
@@ -214,6 +251,7 @@ namespace Tests
             string folder = Path.Combine(Path.GetTempPath(), "gestures-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string dataPath = Application.dataPath;
+            var culture = CultureInfo.CurrentCulture;
             try
             {
                 World.New();
@@ -239,25 +277,27 @@ namespace Tests
                 Assert.Equal(header, File.ReadAllText(Path.Combine(folder, "LeftHandGestures.csv")));
                 Assert.Equal(header, File.ReadAllText(Path.Combine(folder, "RightHandGestures.csv")));
 
-                var open = Enumerable.Range(1, 19).Select(i => (i, new Vector3(-i, -2 * i, 0))).ToArray();
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var open = Enumerable.Range(1, 20).Select(i => (i, new Vector3(-i / 4f, -2 * i, 0))).ToArray();
                 hands.Draw((true, World.Hand(Vector3.zero, open)));
                 World.Run(5.1f);
                 Assert.Equal("Recording gesture", collection.instructionText.text);
                 var image = collection.instructionalImage.GetComponent<Image>();
                 Assert.Same(collection.gestures[0], image.sprite);
-                World.Run(15);
+                World.Run(5.2f);
                 Assert.Equal("Get ready to record", collection.instructionText.text);
                 Assert.Same(collection.gestures[1], image.sprite);
 
-                string row = "0," + string.Join(",", Enumerable.Range(1, 19).SelectMany(i => new[] { i, 2 * i })) + ",0,0";
+                string row = "0," + string.Join(",", Enumerable.Range(1, 20).SelectMany(i => new[] { (i / 4f).ToString(CultureInfo.InvariantCulture), (2 * i).ToString() }));
                 var lines = File.ReadAllLines(Path.Combine(folder, "LeftHandGestures.csv"));
                 Assert.Equal(header.TrimEnd('\n'), lines[0]);
-                Assert.True(lines.Length > 100);
+                Assert.InRange(lines.Length - 1, 240, 260);
                 Assert.All(lines.Skip(1), line => Assert.Equal(row, line));
             }
             finally
             {
                 Application.dataPath = dataPath;
+                CultureInfo.CurrentCulture = culture;
                 Directory.Delete(folder, true);
             }
         }

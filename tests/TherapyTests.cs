@@ -301,6 +301,9 @@ namespace Tests
                 World.Frame();
                 Assert.Equal(Color.green, module.randomlyTeleportingSphere.GetComponent<RawImage>().color);
                 Assert.Equal(fist, target.localPosition);
+                hands.Draw((left, World.Hand(wrist, (20, wrist - new Vector3(100, 0, 0)))));
+                World.Frame();
+                Assert.Equal(fist, target.localPosition);
             }
             hands.Draw();
 

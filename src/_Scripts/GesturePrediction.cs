@@ -22,6 +22,7 @@ public class GesturePrediction : MonoBehaviour
     public bool detectRightHand;
     private Model _runtimeModel;
     private IWorker _worker;
+    private IWorker _rightWorker;
     /// <summary>
     /// The order must match the model's output indices, because ArgMax indexes into this array.
     /// </summary>
@@ -32,6 +33,7 @@ public class GesturePrediction : MonoBehaviour
 
     public TMP_Text currentGestureText;
     private string _outputLayerName;
+    private string _rightOutputLayerName;
     public GameObject handLandmarksAnnotation;
     public GameObject palmDettectionsAnnotation;
 
@@ -42,8 +44,7 @@ public class GesturePrediction : MonoBehaviour
     void Start()
     {
         
-        // If both flags are set, the right-hand model loads last and is the only one used by
-        // Predict.
+        // Each enabled hand gets its own worker: _worker for the left, _rightWorker for the right.
         if (detectLeftHand)
         {
             _runtimeModel = ModelLoader.Load(leftHandModelAsset);
@@ -56,19 +57,19 @@ public class GesturePrediction : MonoBehaviour
         if (detectRightHand)
         {
             _runtimeModel = ModelLoader.Load(rightHandModelAsset);
-            _worker = WorkerFactory.CreateWorker(WorkerFactory.Type.Auto, _runtimeModel);
-            _outputLayerName = _runtimeModel.outputs[_runtimeModel.outputs.Count - 1];
+            _rightWorker = WorkerFactory.CreateWorker(WorkerFactory.Type.Auto, _runtimeModel);
+            _rightOutputLayerName = _runtimeModel.outputs[_runtimeModel.outputs.Count - 1];
         }
 
 
     }
     
     /// <summary>
-    /// Runs the loaded model on the first 40 landmark offsets and returns the index
-    /// of the gesture with the highest score.
+    /// Runs the left model, or the right one when rightHand is set, on the first 40 landmark
+    /// offsets and returns the index of the gesture with the highest score.
     /// </summary>
     
-    public int Predict(float[,] leftHandPositions)
+    public int Predict(float[,] leftHandPositions, bool rightHand = false)
     {
         // Only the first 40 values are read. The rest of the caller's 50-wide array is ignored.
         using (var inputX = new Tensor(1, 40))
@@ -78,8 +79,9 @@ public class GesturePrediction : MonoBehaviour
                 inputX[0, i] = leftHandPositions[0, i];
             }
            
-            _worker.Execute(inputX); // Execute the model with the input
-            var prediction = _worker.PeekOutput(_outputLayerName); // Get the model's prediction i.e. the probabilities for each class
+            var worker = rightHand ? _rightWorker : _worker;
+            worker.Execute(inputX); // Execute the model with the input
+            var prediction = worker.PeekOutput(rightHand ? _rightOutputLayerName : _outputLayerName); // Get the model's prediction i.e. the probabilities for each class
             var pred = prediction.ToReadOnlyArray();
             return ArgMax(pred); // Return the index of the class with the highest probability
         }
@@ -104,9 +106,10 @@ public class GesturePrediction : MonoBehaviour
 
     public void OnDestroy()
     {
-        // The worker holds native resources, so it must be disposed. The null check covers the
-        // case where neither hand was enabled.
+        // The workers hold native resources, so they must be disposed. The null checks cover a
+        // hand that was not enabled.
         _worker?.Dispose();
+        _rightWorker?.Dispose();
     }
     void Update()
     {
@@ -120,11 +123,11 @@ public class GesturePrediction : MonoBehaviour
                 handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0)
                     .gameObject.activeInHierarchy && detectLeftHand)
             {
-                // Landmarks 1 to 19 give 19 x/y pairs, which is 38 values measured from landmark
-                // 0. Slots 38 and 39 stay 0 but are still fed to the model.
+                // Landmarks 1 to 20 give 20 x/y pairs, the 40 values measured from landmark 0
+                // that the model takes.
                 var tensor = new float[1, 50];
                 var index = 0;
-                for (int i = 1; i < 20; i++)
+                for (int i = 1; i < 21; i++)
                 {
                     tensor[0, index++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform
                         .GetChild(0).transform.GetChild(0).transform.position.x -
@@ -163,7 +166,7 @@ public class GesturePrediction : MonoBehaviour
             {
                 var tensor = new float[1, 50];
                 var index = 0;
-                for (int i = 1; i < 20; i++)
+                for (int i = 1; i < 21; i++)
                 {
                     tensor[0, index++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform
                         .GetChild(0).transform.GetChild(0).transform.position.x -
@@ -176,8 +179,8 @@ public class GesturePrediction : MonoBehaviour
                 }
                 Debug.Log(handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0)
                     .transform.GetChild(0));
-                Debug.Log("Prediction: " + Predict(tensor));
-                currentGestureText.text = _gestures[Predict(tensor)];
+                Debug.Log("Prediction: " + Predict(tensor, true));
+                currentGestureText.text = _gestures[Predict(tensor, true)];
 
 
             }

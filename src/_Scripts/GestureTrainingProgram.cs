@@ -111,13 +111,13 @@ namespace _Scripts
         //Function to preidct left hand
         public int PredictLeft(GameObject selectedHandLandmark)
         {
-            // Sized 50 but only the first 40 slots are filled and copied: 19 landmarks times x and
+            // Sized 50 but only the first 40 slots are filled and copied: 20 landmarks times x and
             // y.
             float[,] landmarks = new float[1, 50];
             int j = 0;
-            // Landmark 0 is the reference; each of landmarks 1 to 19 becomes its offset from it,
+            // Landmark 0 is the reference; each of landmarks 1 to 20 becomes its offset from it,
             // e.g. reference x 2.0 and landmark x 1.5 gives 0.5.
-            for (int i = 1; i < 20; i++)
+            for (int i = 1; i < 21; i++)
             {
                 landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x);
                 landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y);
@@ -146,7 +146,7 @@ namespace _Scripts
             // input.
             float[,] landmarks = new float[1, 50];
             int j = 0;
-            for (int i = 1; i < 20; i++)
+            for (int i = 1; i < 21; i++)
             {
                 landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x);
                 landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y);

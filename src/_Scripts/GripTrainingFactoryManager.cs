@@ -74,16 +74,16 @@ namespace _Scripts
         //Function to preidct left hand
 
         /*
-         * Feeds the offsets of landmarks 1 to 19 from the wrist landmark of one hand annotation
+         * Feeds the offsets of landmarks 1 to 20 from the wrist landmark of one hand annotation
          * into the hand model and returns the index of the highest scoring class.
         */
         public int PredictLeft(GameObject selectedHandLandmark)
         {
-            // Only the first 40 of 50 slots are used, 19 landmarks times x and y relative to
+            // Only the first 40 of 50 slots are used, 20 landmarks times x and y relative to
             // landmark 0.
             float[,] landmarks = new float[1, 50];
             int j = 0;
-            for (int i = 1; i < 20; i++)
+            for (int i = 1; i < 21; i++)
             {
                 landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x);
                 landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y);
@@ -110,7 +110,7 @@ namespace _Scripts
         {
             float[,] landmarks = new float[1, 50];
             int j = 0;
-            for (int i = 1; i < 20; i++)
+            for (int i = 1; i < 21; i++)
             {
                 landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x);
                 landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y);
@@ -242,9 +242,9 @@ namespace _Scripts
                 {
                     foreach (Collider2D obj in result)
                     {
-                        // Boxes are never moved; every other overlapped item must carry
-                        // GripStateBehavior and ConstantForce2D or this throws.
-                        if (obj.tag != "Box")
+                        // Boxes and colliders without GripStateBehavior (scenery) are never
+                        // moved; a grippable item must also carry ConstantForce2D.
+                        if (obj.tag != "Box" && obj.GetComponent<GripStateBehavior>() != null)
                         {
                             obj.transform.position = grasppoint.transform.position;
                             obj.GetComponent<GripStateBehavior>().isBeingGripped = true;

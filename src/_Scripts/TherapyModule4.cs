@@ -321,15 +321,15 @@ namespace _Scripts
         }
 
         /// <summary>
-        /// Features are the x and y offsets of landmarks 1 to 19 from landmark 0 in world space,
-        /// giving 38 values. The tensor takes 40, so the last two stay 0. The buffer is sized 50
-        /// and only the first 40 are read.
+        /// Features are the x and y offsets of landmarks 1 to 20 from landmark 0 in world space,
+        /// giving the 40 values the tensor takes. The buffer is sized 50 and only the first 40
+        /// are read.
         /// </summary>
         public int PredictLeft(GameObject selectedHandLandmark)
         {
             float[,] data = new float[1, 50];
             int index = 0;
-            for (int i = 1; i < 20; i++)
+            for (int i = 1; i < 21; i++)
             {
                 data[0, index++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x;
                 data[0, index++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y;
@@ -366,7 +366,7 @@ namespace _Scripts
         {
             float[,] data = new float[1, 50];
             int index = 0;
-            for (int i = 1; i < 20; i++)
+            for (int i = 1; i < 21; i++)
             {
                 data[0, index++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x;
                 data[0, index++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y;

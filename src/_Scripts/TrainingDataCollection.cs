@@ -3,6 +3,7 @@ using Mediapipe.Unity.CoordinateSystem;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using TMPro;
 using UnityEngine;
@@ -18,7 +19,7 @@ namespace _Scripts
     {
         IEnumerator writeToCVSFile;
         public bool leftHandDataCollection = true;
-        string path = Application.dataPath + "/LeftHandGestures.csv";
+        string path;
         Vector3[][] rightHandArray;
         public GameObject handLandmarksAnnotation;
         public GameObject palmDettectionsAnnotation;
@@ -61,6 +62,8 @@ namespace _Scripts
 
         void Start()
         {
+            // dataPath can't be read in a field initializer, so the path is set here.
+            path = Application.dataPath + "/LeftHandGestures.csv";
             if (rightHandDataCollection)
             {
                 path = Application.dataPath + "/RightHandGestures.csv";
@@ -96,9 +99,9 @@ namespace _Scripts
                         Debug.Log("Collection data for left hand");
 
                         subIndex = 0;
-                        // Same 38 offsets of landmarks 1 to 19 from landmark 0 as PredictLeft.
-                        // Columns f39 and f40 stay 0.
-                        for (int i = 1; i < 20; i++)
+                        // Same 40 offsets of landmarks 1 to 20 from landmark 0 as PredictLeft,
+                        // columns f1 to f40.
+                        for (int i = 1; i < 21; i++)
                         {
                             leftHandPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.x;
                             leftHandPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.y;
@@ -113,11 +116,10 @@ namespace _Scripts
             }
             else if (rightHandDataCollection)
             {
-                // This line runs outside the try, so a missing annotation child throws here every
-                // step when recording the right hand.
-                Debug.Log(handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).GetComponent<PointAnnotation>()._color);
                 try
                 {
+                    // Inside the try, so a missing annotation child can't stop the timer below.
+                    Debug.Log(handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).GetComponent<PointAnnotation>()._color);
                     //must do a try catch statement to avoid exceptions being thrown when trying to retrieve the color of the hand landmark when modules 3 and 4 haven't been revealed yet.
                     if ((CompareColors(handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).GetComponent<PointAnnotation>()._color, new Color(0, 0.85f, 0.9f, 1)) && handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).gameObject.activeInHierarchy && gesturesBeingRecorded)
                         || (CompareColors(handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).GetComponent<PointAnnotation>()._color, new Color(0, 0.85f, 0.9f, 1)) && handLandmarksAnnotation.transform.GetChild(1).gameObject.transform.GetChild(0).transform.GetChild(0).gameObject.activeInHierarchy == true && gesturesBeingRecorded))//if the color of that hand landmark indicates its the right hand landmark and the right hand landmark is being used and the gesture is being recorded
@@ -125,7 +127,7 @@ namespace _Scripts
                         Debug.Log("Collection data for right hand");
 
                         subIndex = 0;
-                        for (int i = 1; i < 20; i++)
+                        for (int i = 1; i < 21; i++)
                         {
                             leftHandPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.x;
                             leftHandPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.y;
@@ -150,7 +152,8 @@ namespace _Scripts
                 subIndex = 0;
                 if (gesturesBeingRecorded)
                 {
-                    timeInterval = 5;
+                    //give a 15 second time interval for resting between gestures
+                    timeInterval = 15;
                     for (int j = 0; j < leftHandPositions.GetLength(0); j++)
                     {
                         //save all the rows that have been captured in the time frame
@@ -160,7 +163,7 @@ namespace _Scripts
                             cell += gestureNumber.ToString();
                             for (int i = 0; i < 40; i++)
                             {
-                                cell = cell + "," + leftHandPositions[j, i].ToString();
+                                cell = cell + "," + leftHandPositions[j, i].ToString(CultureInfo.InvariantCulture);
                             }
                             cell += "\n";
                         }
@@ -177,8 +180,8 @@ namespace _Scripts
                 }
                 else
                 {
-                    //give a 15 second time interval for resting between gestures
-                    timeInterval = 15;
+                    //give a 5 second time interval for recording the gesture
+                    timeInterval = 5;
                 }
 
                 cell = "";//reset cell
