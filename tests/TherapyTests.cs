@@ -213,9 +213,10 @@ namespace Tests
                 var score = World.Add<TextMeshProUGUI>("Score", hud);
                 var back = World.Add<Button>("BackButton", hud);
                 var hands = World.Hands(canvas);
+                var speed = Slider("SpeedSlider", 100, menu).GetComponent<Slider>();
                 module.Set(vertical ? "verticalBar" : "horizontalBar", bar)
                     .Set(vertical ? "verticallyMovingCircle" : "horizontallyMovingCircle", circle)
-                    .Set("speedSlider", Slider("SpeedSlider", 100, menu))
+                    .Set("speedSlider", speed.gameObject)
                     .Set("sizeSlider", Slider("SizeSlider", 2, menu))
                     .Set("timeInputField", World.Add<TMP_InputField>("MinutesField", menu))
                     .Set("timer", timer).Set("scoreText", score).Set("backButton", back)
@@ -235,6 +236,15 @@ namespace Tests
                 }
                 Assert.InRange(max, bound, bound + 3);
                 Assert.InRange(min, -bound - 3, -bound);
+
+                // The speed slider at 0 for a frame stops the bar; back at 100 it moves 2 a frame again.
+                speed.value = 0;
+                World.Run(0.04f);
+                speed.value = 100;
+                World.Run(0.04f);
+                float before = Along(bar.transform.localPosition);
+                World.Frame();
+                Assert.Equal(2, Math.Abs(Along(bar.transform.localPosition) - before), 3);
 
                 CountDown(countdown, start);
                 // Landmark 3 lifts the average (of landmarks 0 to 19) by 20; landmark 20 is not counted.

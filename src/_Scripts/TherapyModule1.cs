@@ -185,9 +185,8 @@ namespace _Scripts
                 solution.SetActive(true);
                 // Ratio times 10000, rounded, then divided by 100 gives a percentage with two
                 // decimals. Example: 0.12345 becomes 1234.5, rounds to 1234 (Mathf.Round rounds .5
-                // to even), then 12.34. Before the first tracked frame this is 0/0, which gives
-                // NaN.
-                scoreText.text = (Mathf.Round(((timesTrackedCorrectly / timesTrackedTotal) * 10000)) / 100).ToString() + "%";
+                // to even), then 12.34. Before the first tracked frame it shows 0.
+                scoreText.text = (Mathf.Round(timesTrackedTotal == 0 ? 0 : ((timesTrackedCorrectly / timesTrackedTotal) * 10000)) / 100).ToString() + "%";
                 seconds -= Time.deltaTime;
                 if (seconds < 0)
                 {

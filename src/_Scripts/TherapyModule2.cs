@@ -57,13 +57,13 @@ namespace _Scripts
         // Update is called once per frame
         void Update()
         {
-            // Keeps the direction and rescales the magnitude to the new slider speed; a previous
-            // speed of 0 divides by zero.
+            // Keeps the direction and rescales the magnitude to the new slider speed; after a speed
+            // of 0 the bar sets off forward at the new speed.
             float prevSpeed = speedOfVerticalBar;
 
             speedOfVerticalBar = speedSlider.GetComponent<Slider>().value;
             verticalBar.GetComponent<Rigidbody2D>().velocity = new Vector3(0,
-                                                                            verticalBar.GetComponent<Rigidbody2D>().velocity.y / prevSpeed * speedOfVerticalBar,
+                                                                            prevSpeed == 0 ? speedOfVerticalBar : verticalBar.GetComponent<Rigidbody2D>().velocity.y / prevSpeed * speedOfVerticalBar,
                                                                             0);
 
 
@@ -90,7 +90,7 @@ namespace _Scripts
                 solution.SetActive(true);
                 // The division by 100 happens before rounding here, so this shows a whole percent,
                 // not two decimals.
-                scoreText.text = Mathf.Round((timesTrackedCorrectly / timesTrackedTotal) * 10000 / 100).ToString() + "%";
+                scoreText.text = Mathf.Round(timesTrackedTotal == 0 ? 0 : (timesTrackedCorrectly / timesTrackedTotal) * 10000 / 100).ToString() + "%";
                 seconds -= Time.deltaTime;
                 if (seconds < 0)
                 {

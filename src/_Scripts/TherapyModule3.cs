@@ -57,12 +57,12 @@ namespace _Scripts
         // Update is called once per frame
         void Update()
         {
-            // Keeps the direction and rescales the magnitude to the new slider speed; a previous
-            // speed of 0 divides by zero.
+            // Keeps the direction and rescales the magnitude to the new slider speed; after a speed
+            // of 0 the bar sets off forward at the new speed.
             float prevSpeed = speedOfHorizontalBar;
 
             speedOfHorizontalBar = speedSlider.GetComponent<Slider>().value;
-            horizontalBar.GetComponent<Rigidbody2D>().velocity = new Vector3(horizontalBar.GetComponent<Rigidbody2D>().velocity.x / prevSpeed * speedOfHorizontalBar,
+            horizontalBar.GetComponent<Rigidbody2D>().velocity = new Vector3(prevSpeed == 0 ? speedOfHorizontalBar : horizontalBar.GetComponent<Rigidbody2D>().velocity.x / prevSpeed * speedOfHorizontalBar,
                                                                             0,
                                                                             0);
 
@@ -90,7 +90,7 @@ namespace _Scripts
                 
                 solution.SetActive(true);
                 // The division by 100 comes before rounding, so the score shows whole percents.
-                scoreText.text = Mathf.Round((timesTrackedCorrectly / timesTrackedTotal) * 10000 / 100).ToString() + "%";
+                scoreText.text = Mathf.Round(timesTrackedTotal == 0 ? 0 : (timesTrackedCorrectly / timesTrackedTotal) * 10000 / 100).ToString() + "%";
                 seconds -= Time.deltaTime;
                 if (seconds < 0)
                 {

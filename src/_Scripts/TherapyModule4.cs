@@ -282,8 +282,8 @@ namespace _Scripts
                 }
 
                 // Destroy is deferred to the end of the frame, so the circles added in this call
-                // stay attached until then.
-                Destroy(obj.GetComponent("CircleCollider2D") as CircleCollider2D);
+                // stay attached until then; the one added here is the one destroyed.
+                Destroy(sphereCollider);
             }
 
             if (detectedOverlap == true)
