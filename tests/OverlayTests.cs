@@ -216,6 +216,8 @@ namespace Tests
 
             toggle.toggleObjectState();
             World.Frame();
+            Assert.All(buttons, b => Assert.True(b.activeSelf && !b.GetComponent<Button>().enabled));
+            World.Run(0.3f);
             Assert.All(buttons, b => Assert.False(b.activeSelf || b.GetComponent<Button>().enabled));
         }
 

@@ -99,10 +99,10 @@ namespace _Scripts
                 this.thisModulesVideoBackground.gameObject.GetComponent<RawImage>().color =
                     new Color(1, 1, 1, this.thisModulesVideoBackground.gameObject.GetComponent<RawImage>().color.a - this.transitionSpeed * Time.deltaTime);
 
-                // Exact zero is compared; alpha below zero does not match.
-                if (this.thisModulesVideoBackground.gameObject.GetComponent<RawImage>().color.a == 0f)
+                // The last step can take alpha just below zero, so that counts as faded out too.
+                if (this.thisModulesVideoBackground.gameObject.GetComponent<RawImage>().color.a <= 0f)
                 {
-                    this.loadInOurVideo = false;
+                    this.fadeOutOurVideo = false;
                 }
             }
 

@@ -42,15 +42,17 @@ namespace _Scripts
             {
                 foreach (GameObject gameObject in gameObjects)
                 {
-                    // The object is deactivated before its fade, and Update on this component
-                    // keeps running, so the fade-out only changes alpha on a hidden object. The
-                    // next show starts from whatever alpha is left.
-                    gameObject.SetActive(false);
+                    // The object stays visible while it fades out and is deactivated once its
+                    // alpha reaches 0.
                     gameObject.GetComponent<Button>().enabled = false;
                     if (gameObject.GetComponent<Image>().color.a > 0)
                     {
                         gameObject.GetComponent<Image>().color = new Color(gameObject.GetComponent<Image>().color.r, gameObject.GetComponent<Image>().color.g, gameObject.GetComponent<Image>().color.b, gameObject.GetComponent<Image>().color.a - (Time.deltaTime * transitionSpeed));
                         gameObject.transform.GetChild(0).GetComponent<TMP_Text>().color = new Color(gameObject.transform.GetChild(0).GetComponent<TMP_Text>().color.r, gameObject.transform.GetChild(0).GetComponent<TMP_Text>().color.g, gameObject.transform.GetChild(0).GetComponent<TMP_Text>().color.b, gameObject.transform.GetChild(0).GetComponent<TMP_Text>().color.a - (Time.deltaTime * transitionSpeed));
+                    }
+                    else
+                    {
+                        gameObject.SetActive(false);
                     }
                 }
             }

@@ -155,7 +155,9 @@ namespace Mediapipe.Unity
         public override void Stop()
         {
             _isPlaying = false;
-            // Dropping the texture makes isPrepared false, so Resume throws until Play runs again.
+            // Destroying and dropping the texture makes isPrepared false, so Resume throws until
+            // Play runs again.
+            UnityEngine.Object.Destroy(_outputTexture);
             _outputTexture = null;
         }
 
@@ -211,6 +213,10 @@ namespace Mediapipe.Unity
 
             // The previous target is restored so later rendering and reads are unaffected.
             RenderTexture.active = originalRenderTexture;
+
+            // The temporary copies are released once the pixels are read.
+            UnityEngine.Object.Destroy(tempTexture);
+            UnityEngine.Object.Destroy(flippedRenderTexture);
         }
     }
 }

@@ -36,8 +36,8 @@ namespace _Scripts.Managers_Scripts
 
         private Fade_System _fadeSystem;
         /// <summary>
-        /// The source is replaced on each start click, so the field holds the one for the latest
-        /// fade.
+        /// The source is replaced, and the old one disposed, on each start click, so the field
+        /// holds the one for the latest fade.
         /// </summary>
         private CancellationTokenSource _cancellationTokenSource;
 
@@ -83,6 +83,7 @@ namespace _Scripts.Managers_Scripts
             // The opening fade-in is canceled so it and the fade-out do not drive the same image
             // at once.
             _cancellationTokenSource?.Cancel();
+            _cancellationTokenSource?.Dispose();
 
             // Reset token source for new task
             _cancellationTokenSource = new CancellationTokenSource();
