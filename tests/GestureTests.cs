@@ -50,10 +50,10 @@ namespace Tests
             Assert.Equal("Thumbs Up", both.currentGestureText.text);
 
             // Landmark 20 gives inputs 38 and 39, which the placeholder maps to gestures 7 and 8.
-            hands.Draw((true, World.Hand(Vector3.zero, (20, new Vector3(-100, 0, 0)))));
+            hands.Draw((true, Little(-100, 0)));
             World.Frame();
             Assert.Equal("Rad Dawg", prediction.currentGestureText.text);
-            hands.Draw((false, World.Hand(Vector3.zero, (20, new Vector3(0, -100, 0)))));
+            hands.Draw((false, Little(0, -100)));
             World.Frame();
             Assert.Equal("Looser", both.currentGestureText.text);
         }
