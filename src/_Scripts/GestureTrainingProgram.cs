@@ -413,16 +413,16 @@ namespace _Scripts
         /// </summary>
         IEnumerator WaitAndLoadScene(float waitTime)
         {
-            float alphaMale = 0.0f;
+            float alpha = 0.0f;
 
             fadeOutBlack.gameObject.SetActive(true);
             do
             {
                 yield return new WaitForSeconds(waitTime);
-                fadeOutBlack.color = new Color(0, 0, 0, alphaMale);
-                alphaMale += 0.01f;
+                fadeOutBlack.color = new Color(0, 0, 0, alpha);
+                alpha += 0.01f;
 
-            } while (alphaMale <= 0.99f);
+            } while (alpha <= 0.99f);
 
             //start next scene processes
             SceneManager.LoadScene("ModuleSelectionOverview");

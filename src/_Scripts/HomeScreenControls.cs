@@ -53,16 +53,16 @@ namespace _Scripts
         /// </summary>
         IEnumerator WaitAndLoadScene(float waitTime)
         {
-            float alphaMale = 0.0f;
+            float alpha = 0.0f;
 
             fadeToBlack.gameObject.SetActive(true);
             do
             {
                 yield return new WaitForSeconds(waitTime);
-                fadeToBlack.color = new Color(0, 0, 0, alphaMale);
-                alphaMale += 0.01f;
+                fadeToBlack.color = new Color(0, 0, 0, alpha);
+                alpha += 0.01f;
 
-            } while (alphaMale <= 0.99f);
+            } while (alpha <= 0.99f);
 
             //start next scene processes
             SceneManager.LoadScene("Onboarding");

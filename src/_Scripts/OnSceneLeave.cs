@@ -12,7 +12,7 @@ namespace _Scripts
         public float transitionSpeed = 1.5f;
         public Image fadeOutBlack;
         bool loadNewScene = false;
-        private float alphaMale = 0;
+        private float alpha = 0;
         public string sceneName;
 
         public void LoadNewScene()
@@ -27,8 +27,8 @@ namespace _Scripts
             {
                 this.fadeOutBlack.gameObject.SetActive(true);
                 // Alpha is applied before it is raised, so the overlay trails by one frame.
-                this.fadeOutBlack.color = new Color(0, 0, 0, this.alphaMale);
-                this.alphaMale += this.transitionSpeed * Time.deltaTime;
+                this.fadeOutBlack.color = new Color(0, 0, 0, this.alpha);
+                this.alpha += this.transitionSpeed * Time.deltaTime;
                 // LoadScene runs on every frame once alpha passes 0.99 until the scene changes.
                 if (this.fadeOutBlack.color.a > 0.99f)
                 {

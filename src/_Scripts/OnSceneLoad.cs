@@ -20,16 +20,16 @@ namespace _Scripts
         /// <summary>
         /// Starts fully black; at speed 1.5 the fade takes about 0.67 seconds.
         /// </summary>
-        private float alphaMale = 1;
+        private float alpha = 1;
 
         private void Update()
         {
             if (this.loadScene)
             {
                 this.fadeOutBlack.gameObject.SetActive(true);
-                this.fadeOutBlack.color = new Color(0, 0, 0, this.alphaMale);
-                this.alphaMale -= this.transitionSpeed * Time.deltaTime;
-                if (this.alphaMale < 0.01)
+                this.fadeOutBlack.color = new Color(0, 0, 0, this.alpha);
+                this.alpha -= this.transitionSpeed * Time.deltaTime;
+                if (this.alpha < 0.01)
                 {
                     // Snaps to zero and hides the overlay so it no longer blocks the view.
                     this.loadScene = false;
