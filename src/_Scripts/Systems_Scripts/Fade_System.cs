@@ -39,13 +39,13 @@ namespace _Scripts.Systems_Scripts
             fadeImage.gameObject.SetActive(true);
 
             // Start from fully opaque black to transparent black
-            Color targetColor = Color.black;
+            Color startColor = Color.black;
             // The fade ends at the image's own RGB with zero alpha, so the black image turns fully
             // transparent.
-            Color startColor = new Color(fadeImage.color.r, fadeImage.color.g, fadeImage.color.b, 0);
-            fadeImage.color = targetColor;
+            Color endColor = new Color(fadeImage.color.r, fadeImage.color.g, fadeImage.color.b, 0);
+            fadeImage.color = startColor;
 
-            await FadeAsync(targetColor, startColor, duration, token);
+            await FadeAsync(startColor, endColor, duration, token);
 
             // The image is hidden only after a fade-in finishes, so it no longer covers the scene.
             fadeImage.gameObject.SetActive(false);
@@ -64,12 +64,12 @@ namespace _Scripts.Systems_Scripts
             fadeImage.gameObject.SetActive(true);
 
             // Start from transparent to fully opaque black
-            Color targetColor = new Color(fadeImage.color.r, fadeImage.color.g, fadeImage.color.b, 0);
+            Color startColor = new Color(fadeImage.color.r, fadeImage.color.g, fadeImage.color.b, 0);
             // Unlike FadeInAsync, the image stays active and black after this and covers the
             // screen until the next fade-in.
-            Color startColor = Color.black;
+            Color endColor = Color.black;
 
-            await FadeAsync(targetColor, startColor, duration, token);
+            await FadeAsync(startColor, endColor, duration, token);
         }
 
         /// <summary>
