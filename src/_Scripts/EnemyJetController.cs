@@ -94,10 +94,10 @@ namespace _Scripts
                 shipDestroyed = false;
                 // The respawn position is set in the UI anchored space. The bounce checks below
                 // use the world transform position instead.
-                float randomPositive = Random.Range(-900.0f, 900.0f);
-                float randomPositive2 = Random.Range(-400.0f, 400.0f);
-                gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(randomPositive,randomPositive2);
-                Debug.Log("RandomX:"+randomPositive+", RandomY:"+randomPositive2);
+                float randomX = Random.Range(-900.0f, 900.0f);
+                float randomY = Random.Range(-400.0f, 400.0f);
+                gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(randomX,randomY);
+                Debug.Log("RandomX:"+randomX+", RandomY:"+randomY);
                 gameObject.GetComponent<Rigidbody2D>().velocity = new Vector3(_xPolarity * _xScalar, _yPolarity * _yScalar, 0);
                 gameObject.GetComponent<Image>().overrideSprite = ufoImage;
                 gameObject.GetComponent<PolygonCollider2D>().enabled = true;

@@ -27,15 +27,15 @@ namespace _Scripts
             }
 
             // An empty buildings array also counts as all down.
-            float k = 0;
+            float buildingsDown = 0;
             foreach (GameObject building in this.buildings)
             {
                 if (!building.activeSelf)
                 {
-                    k += 1;
+                    buildingsDown += 1;
                 }
             }
-            if (k == this.buildings.Length)
+            if (buildingsDown == this.buildings.Length)
             {
                 Debug.Log("Gameover");
             }

@@ -26,8 +26,8 @@ namespace _Scripts
             // NoFilter means any overlapping collider, on any layer, blocks spawning.
             ContactFilter2D filter2D = new ContactFilter2D().NoFilter();
             List<Collider2D> result = new List<Collider2D>();
-            int k = Physics2D.OverlapCollider(checkThatThisLocationIsNotOccupied, filter2D, result);
-            if (k> 0)
+            int amountOfCollisions = Physics2D.OverlapCollider(checkThatThisLocationIsNotOccupied, filter2D, result);
+            if (amountOfCollisions> 0)
             {
                 Debug.Log("colliding with object" + result[0]);
                 return;
