@@ -69,14 +69,14 @@ public class GesturePrediction : MonoBehaviour
     /// offsets and returns the index of the gesture with the highest score.
     /// </summary>
     
-    public int Predict(float[,] leftHandPositions, bool rightHand = false)
+    public int Predict(float[,] handPositions, bool rightHand = false)
     {
         // Only the first 40 values are read. The rest of the caller's 50-wide array is ignored.
         using (var inputX = new Tensor(1, 40))
         {
             for (var i = 0; i < 40; i++)
             {
-                inputX[0, i] = leftHandPositions[0, i];
+                inputX[0, i] = handPositions[0, i];
             }
            
             var worker = rightHand ? _rightWorker : _worker;

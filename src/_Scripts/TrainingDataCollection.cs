@@ -17,7 +17,7 @@ namespace _Scripts
     /// </summary>
     public class TrainingDataCollection : MonoBehaviour
     {
-        IEnumerator writeToCVSFile;
+        IEnumerator writeToCSVFile;
         public bool leftHandDataCollection = true;
         string path;
         Vector3[][] rightHandArray;
@@ -57,7 +57,7 @@ namespace _Scripts
         /// rows. If more than 2500 rows are filled, the write throws and the catch drops the
         /// sample.
         /// </summary>
-        float[,] leftHandPositions = new float[2500, 50]; //rows are determined by how long the gestures are being recorded x 60 fps
+        float[,] handPositions = new float[2500, 50]; //rows are determined by how long the gestures are being recorded x 60 fps
         public bool rightHandDataCollection;
 
         void Start()
@@ -103,8 +103,8 @@ namespace _Scripts
                         // columns f1 to f40.
                         for (int i = 1; i < 21; i++)
                         {
-                            leftHandPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.x;
-                            leftHandPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.y;
+                            handPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.x;
+                            handPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.y;
                         }
                         index++;
                     }
@@ -129,8 +129,8 @@ namespace _Scripts
                         subIndex = 0;
                         for (int i = 1; i < 21; i++)
                         {
-                            leftHandPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.x;
-                            leftHandPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.y;
+                            handPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.x;
+                            handPositions[index, subIndex++] = handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - handLandmarksAnnotation.transform.GetChild(0).gameObject.transform.GetChild(0).transform.GetChild(i).transform.position.y;
                         }
                         index++;
                     }
@@ -154,27 +154,27 @@ namespace _Scripts
                 {
                     //give a 15 second time interval for resting between gestures
                     timeInterval = 15;
-                    for (int j = 0; j < leftHandPositions.GetLength(0); j++)
+                    for (int j = 0; j < handPositions.GetLength(0); j++)
                     {
                         //save all the rows that have been captured in the time frame
-                        if (leftHandPositions[j, 2] != 0)
+                        if (handPositions[j, 2] != 0)
                         {
                             Debug.Log(gestureNumber);
                             cell += gestureNumber.ToString();
                             for (int i = 0; i < 40; i++)
                             {
-                                cell = cell + "," + leftHandPositions[j, i].ToString(CultureInfo.InvariantCulture);
+                                cell = cell + "," + handPositions[j, i].ToString(CultureInfo.InvariantCulture);
                             }
                             cell += "\n";
                         }
                     }
-                    Array.Clear(leftHandPositions, 0, leftHandPositions.Length);
+                    Array.Clear(handPositions, 0, handPositions.Length);
 
                     //remove unecessary new line characters
                     cell = cell.Replace("\n\n", "");
 
-                    writeToCVSFile = WriteFile(path, cell);
-                    StartCoroutine(writeToCVSFile);
+                    writeToCSVFile = WriteFile(path, cell);
+                    StartCoroutine(writeToCSVFile);
 
                     gestureNumber++;
                 }
