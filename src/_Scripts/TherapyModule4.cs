@@ -264,13 +264,13 @@ namespace _Scripts
                 ContactFilter2D filter = new ContactFilter2D();
                 List<Collider2D> results = new List<Collider2D>();
 
-                //initialise sphere collider
-                CircleCollider2D sphereCollider = obj.AddComponent(typeof(CircleCollider2D)) as CircleCollider2D;
-                sphereCollider.radius = 10;
-                sphereCollider.isTrigger = true;
+                //initialise circle collider
+                CircleCollider2D circleCollider = obj.AddComponent(typeof(CircleCollider2D)) as CircleCollider2D;
+                circleCollider.radius = 10;
+                circleCollider.isTrigger = true;
 
                 //short circuit if the overlap collider is successful
-                if (sphereCollider.OverlapCollider(filter, results) > 0)
+                if (circleCollider.OverlapCollider(filter, results) > 0)
                 {
                     foreach (Collider2D collider in results)//Check if the hand landmark is overlapping with the sphere
                     {
@@ -283,7 +283,7 @@ namespace _Scripts
 
                 // Destroy is deferred to the end of the frame, so the circles added in this call
                 // stay attached until then; the one added here is the one destroyed.
-                Destroy(sphereCollider);
+                Destroy(circleCollider);
             }
 
             if (detectedOverlap == true)
