@@ -20,7 +20,7 @@ public class TherapyModule4RandomlyTeleportingSphere : MonoBehaviour
         // Call OverlapCollider: pass in both required parameters (contactFilter and overlappingColliders)
         // The results of the OverlapCollider are stored in overlappingColliders and the size of this
         //     group is returned
-        int size = (GetComponent<CircleCollider2D> () as CircleCollider2D).
+        int size = GetComponent<CircleCollider2D> ().
             OverlapCollider(contactFilter, overlappingColliders);
             
         if (size > 0) {

@@ -119,8 +119,8 @@ namespace _Scripts
             // e.g. reference x 2.0 and landmark x 1.5 gives 0.5.
             for (int i = 1; i < 21; i++)
             {
-                landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x);
-                landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y);
+                landmarks[0, j++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x;
+                landmarks[0, j++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y;
             }
             // The tensor is disposed on leaving the block; the output array is copied out first so
             // it stays valid.
@@ -148,8 +148,8 @@ namespace _Scripts
             int j = 0;
             for (int i = 1; i < 21; i++)
             {
-                landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x);
-                landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y);
+                landmarks[0, j++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x;
+                landmarks[0, j++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y;
             }
             using (Tensor input = new Tensor(1, 40))
             {

@@ -85,8 +85,8 @@ namespace _Scripts
             int j = 0;
             for (int i = 1; i < 21; i++)
             {
-                landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x);
-                landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y);
+                landmarks[0, j++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x;
+                landmarks[0, j++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y;
             }
             using (Tensor input = new Tensor(1, 40))
             {
@@ -112,8 +112,8 @@ namespace _Scripts
             int j = 0;
             for (int i = 1; i < 21; i++)
             {
-                landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x);
-                landmarks[0, j++] = (float)(selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y);
+                landmarks[0, j++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.x - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.x;
+                landmarks[0, j++] = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(0).transform.position.y - selectedHandLandmark.transform.GetChild(0).transform.GetChild(i).transform.position.y;
             }
             using (Tensor input = new Tensor(1, 40))
             {
