@@ -48,8 +48,7 @@ public class GripCount_Controller : MonoBehaviour
         // Execute the model with the input tensor
         worker.Execute(inputTensor);
 
-        int predictedLabel = ArgMax_Helper(worker.PeekOutput(outputLayerName).ToReadOnlyArray());
-        return predictedLabel;
+        return ArgMax_Helper(worker.PeekOutput(outputLayerName).ToReadOnlyArray());
     }
 
     /// <summary>

@@ -10,8 +10,7 @@ namespace _Scripts
         // Start is called before the first frame update
         void Start()
         {
-            System.DateTime dateTime = System.DateTime.Now;
-            float currentHour = dateTime.Hour;
+            float currentHour = System.DateTime.Now.Hour;
             Debug.Log("Time:" + currentHour.ToString());
             // Integer hours 8 through 17 count as day; 7:59 and 18:00 are both night. Uses the
             // device's local clock, read once at start.

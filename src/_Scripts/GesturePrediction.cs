@@ -82,8 +82,7 @@ public class GesturePrediction : MonoBehaviour
             var worker = rightHand ? _rightWorker : _worker;
             worker.Execute(inputX); // Execute the model with the input
             var prediction = worker.PeekOutput(rightHand ? _rightOutputLayerName : _outputLayerName); // Get the model's prediction i.e. the probabilities for each class
-            var pred = prediction.ToReadOnlyArray();
-            return ArgMax(pred); // Return the index of the class with the highest probability
+            return ArgMax(prediction.ToReadOnlyArray()); // Return the index of the class with the highest probability
         }
     }
     private int ArgMax(float[] array)

@@ -133,9 +133,8 @@ namespace _Scripts
 
                 leftWorker.Execute(input);
 
-                var output = leftWorker.PeekOutput(leftOutputLayerName);
-                float[] outputArray = output.ToReadOnlyArray();
-                return ArgMax(outputArray);
+                float[] output = leftWorker.PeekOutput(leftOutputLayerName).ToReadOnlyArray();
+                return ArgMax(output);
             }
         }
 
@@ -160,9 +159,8 @@ namespace _Scripts
 
                 rightWorker.Execute(input);
 
-                var output = rightWorker.PeekOutput(rightOutputLayerName);
-                float[] outputArray = output.ToReadOnlyArray();
-                return ArgMax(outputArray);
+                float[] output = rightWorker.PeekOutput(rightOutputLayerName).ToReadOnlyArray();
+                return ArgMax(output);
             }
         }
 

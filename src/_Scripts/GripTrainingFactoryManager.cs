@@ -97,11 +97,10 @@ namespace _Scripts
 
                 leftWorker.Execute(input);
 
-                var output = leftWorker.PeekOutput(leftOutputLayerName);
-                float[] outputArray = output.ToReadOnlyArray();
+                float[] output = leftWorker.PeekOutput(leftOutputLayerName).ToReadOnlyArray();
 
                 // Returns -1 for an empty output, which GripBehavior treats as no fist.
-                return ArgMax(outputArray);
+                return ArgMax(output);
             }
         }
 
@@ -124,9 +123,8 @@ namespace _Scripts
 
                 rightWorker.Execute(input);
 
-                var output = rightWorker.PeekOutput(rightOutputLayerName);
-                float[] outputArray = output.ToReadOnlyArray();
-                return ArgMax(outputArray);
+                float[] output = rightWorker.PeekOutput(rightOutputLayerName).ToReadOnlyArray();
+                return ArgMax(output);
             }
         }
 
