@@ -14,17 +14,17 @@ namespace _Scripts
         public GameObject video2;
         public GameObject video3;
         public GameObject video4;
-        private IEnumerator loadSceneCoroutine;
+        private IEnumerator activateVideosCoroutine;
         public float waitTime = 0f;
 
         void Start()
         {
-            // The waitTime argument is never read by WaitAndLoadScene, so the delay is always the
-            // fixed one second regardless of this field.
-            loadSceneCoroutine = WaitAndLoadScene(waitTime);
-            StartCoroutine(loadSceneCoroutine);
+            // The waitTime argument is never read by WaitAndActivateVideos, so the delay is always
+            // the fixed one second regardless of this field.
+            activateVideosCoroutine = WaitAndActivateVideos(waitTime);
+            StartCoroutine(activateVideosCoroutine);
         }
-        IEnumerator WaitAndLoadScene(float waitTime)
+        IEnumerator WaitAndActivateVideos(float waitTime)
         {
             yield return new WaitForSeconds(1.0f);
             video1.SetActive(true);

@@ -13,7 +13,7 @@ namespace _Scripts
     public class ModuleOneOverview : MonoBehaviour,IPointerEnterHandler , IPointerExitHandler , IPointerClickHandler
     {
         private float waitTime = 0.005f;
-        IEnumerator loadSceneCoroutine;
+        IEnumerator videoTransitionCoroutine;
 
         public bool disableCoroutines = false;
         private bool stopVideoExitTransitionIEnumerator = false;
@@ -32,15 +32,15 @@ namespace _Scripts
             this.moduleTwoVideoBackground.gameObject.GetComponent<RawImage>().color = new Color(1, 1, 1, 0);
             // The same field holds whichever transition started last; the older one stops through
             // the flags, not StopCoroutine.
-            this.loadSceneCoroutine = VideoEnterTransition(this.waitTime);
-            StartCoroutine(this.loadSceneCoroutine);
+            this.videoTransitionCoroutine = VideoEnterTransition(this.waitTime);
+            StartCoroutine(this.videoTransitionCoroutine);
             Debug.Log("Entered Module One");
         }
         public void OnPointerExit(PointerEventData eventData)
         {
             this.disableCoroutines = false;
-            this.loadSceneCoroutine = VideoExitTransition(this.waitTime);
-            StartCoroutine(this.loadSceneCoroutine);
+            this.videoTransitionCoroutine = VideoExitTransition(this.waitTime);
+            StartCoroutine(this.videoTransitionCoroutine);
             Debug.Log("Exited Module One");
         }
          public void OnPointerClick(PointerEventData eventData)

@@ -15,7 +15,7 @@ namespace _Scripts
     public class ModuleTwoOverview : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
     {
         private float waitTime = 0.005f;
-        IEnumerator loadSceneCoroutine;
+        IEnumerator videoTransitionCoroutine;
 
         public bool disableCoroutines = false;
         private bool stopVideoExitTransitionIEnumerator = false;
@@ -30,15 +30,15 @@ namespace _Scripts
             this.disableCoroutines = false;
             this.moduleOneVideoBackground.gameObject.GetComponent<RawImage>().color = new Color(1, 1, 1, 0);
             // The previous coroutine keeps running until the stop flags end it.
-            this.loadSceneCoroutine = VideoEnterTransition(this.waitTime);
-            StartCoroutine(this.loadSceneCoroutine);
+            this.videoTransitionCoroutine = VideoEnterTransition(this.waitTime);
+            StartCoroutine(this.videoTransitionCoroutine);
             Debug.Log("Entered Module Two");
         }
         public void OnPointerExit(PointerEventData eventData)
         {
             this.disableCoroutines = false;
-            this.loadSceneCoroutine = VideoExitTransition(this.waitTime);
-            StartCoroutine(this.loadSceneCoroutine);
+            this.videoTransitionCoroutine = VideoExitTransition(this.waitTime);
+            StartCoroutine(this.videoTransitionCoroutine);
             Debug.Log("Exited Module Two");
         }
         public void OnPointerClick(PointerEventData eventData)
