@@ -74,7 +74,8 @@ public class TherapyModule1_Controller : MonoBehaviour
 
     /// <summary>
     /// Rescales the current velocity by new/old speed, e.g. (10, 5) at speed 20 with slider 40
-    /// becomes (20, 10).
+    /// becomes (20, 10). After a speed of 0 the sphere sets off along its polarities at the new
+    /// speed.
     /// </summary>
     private void UpdateSphereVelocity()
     {
@@ -82,8 +83,8 @@ public class TherapyModule1_Controller : MonoBehaviour
         speedOfSphere = speedSlider.GetComponent<Slider>().value;
 
         Rigidbody2D rb = bounceSphere.GetComponent<Rigidbody2D>();
-        rb.velocity = new Vector3(rb.velocity.x / originalSpeed * speedOfSphere,
-            rb.velocity.y / originalSpeed * speedOfSphere, 0);
+        rb.velocity = new Vector3(originalSpeed == 0 ? xPolarity * speedOfSphere : rb.velocity.x / originalSpeed * speedOfSphere,
+            originalSpeed == 0 ? yPolarity * speedOfSphere : rb.velocity.y / originalSpeed * speedOfSphere, 0);
     }
 
     private void UpdateSphereScale()

@@ -116,6 +116,16 @@ namespace Tests
             module.backButton.onClick.AddListener(() => backClicks++);
             module.timeInputField.text = "five";
 
+            // The speed slider at 0 for two frames stops the sphere; back at 20 it moves 0.4 a frame on each axis again.
+            var speed = module.speedSlider.GetComponent<Slider>();
+            speed.value = 0;
+            World.Run(0.04f);
+            speed.value = 20;
+            World.Run(0.04f);
+            var before = module.bounceSphere.transform.localPosition;
+            World.Frame();
+            Assert.Equal(0.4f, Math.Abs(module.bounceSphere.transform.localPosition.x - before.x), 3);
+
             var texts = CountDown(countdown, start);
             Assert.Equal(new[] { "3", "2", "1", "0" }, texts.Distinct().Take(4));
             Assert.True(module.timer.transform.parent.gameObject.activeSelf);
@@ -171,6 +181,14 @@ namespace Tests
             start.onClick.Invoke();
             World.Frame();
             Assert.Equal("4:59", controller.timer.text);
+            var speed = controller.speedSlider.GetComponent<Slider>();
+            speed.value = 0;
+            World.Run(0.04f);
+            speed.value = 20;
+            World.Run(0.04f);
+            var before = controller.bounceSphere.transform.localPosition;
+            World.Frame();
+            Assert.Equal(0.4f, Math.Abs(controller.bounceSphere.transform.localPosition.y - before.y), 3);
             World.Run(1);
             Assert.Equal("0%", controller.scoreText.text);
 

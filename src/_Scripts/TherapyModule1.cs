@@ -82,12 +82,12 @@ namespace _Scripts
         {
             // Current velocity is divided by the old speed and multiplied by the new one, so the
             // direction is kept while the magnitude follows the slider. Example: velocity (10, 5)
-            // with speed 20 moved to 40 gives (20, 10). A speed of 0 makes the next frame divide
-            // by zero.
+            // with speed 20 moved to 40 gives (20, 10). After a speed of 0 the sphere sets off
+            // along its polarities at the new speed.
             float prevSpeed = speedOfSphere;
             speedOfSphere = speedSlider.GetComponent<Slider>().value;
-            bounceSphere.GetComponent<Rigidbody2D>().velocity = new Vector3(bounceSphere.GetComponent<Rigidbody2D>().velocity.x / prevSpeed * speedOfSphere,
-                                                                            bounceSphere.GetComponent<Rigidbody2D>().velocity.y / prevSpeed * speedOfSphere,
+            bounceSphere.GetComponent<Rigidbody2D>().velocity = new Vector3(prevSpeed == 0 ? xPolarity * speedOfSphere : bounceSphere.GetComponent<Rigidbody2D>().velocity.x / prevSpeed * speedOfSphere,
+                                                                            prevSpeed == 0 ? yPolarity * speedOfSphere : bounceSphere.GetComponent<Rigidbody2D>().velocity.y / prevSpeed * speedOfSphere,
                                                                             0);
 
             float size = sizeSlider.GetComponent<Slider>().value;
