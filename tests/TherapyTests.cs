@@ -104,6 +104,22 @@ namespace Tests
         /// <summary>Only landmark 7 (not the last checked, 19) on the target.</summary>
         static Vector3[] OneFingerOn(Vector3 target) => World.Hand(Away, (7, target));
 
+        /// <summary>
+        /// The speed slider at 0 for two frames stops the sphere; back at 20, returns how far it
+        /// then moves along x in a frame (0.4 at 20 a second).
+        /// </summary>
+        static float MoveAfterZeroSpeed(GameObject speedSlider, GameObject sphere)
+        {
+            var speed = speedSlider.GetComponent<Slider>();
+            speed.value = 0;
+            World.Run(0.04f);
+            speed.value = 20;
+            World.Run(0.04f);
+            var before = sphere.transform.localPosition;
+            World.Frame();
+            return Math.Abs(sphere.transform.localPosition.x - before.x);
+        }
+
         static float Percent(TMP_Text score) => float.Parse(score.text.TrimEnd('%'));
 
         [Fact]
@@ -116,15 +132,7 @@ namespace Tests
             module.backButton.onClick.AddListener(() => backClicks++);
             module.timeInputField.text = "five";
 
-            // The speed slider at 0 for two frames stops the sphere; back at 20 it moves 0.4 a frame on each axis again.
-            var speed = module.speedSlider.GetComponent<Slider>();
-            speed.value = 0;
-            World.Run(0.04f);
-            speed.value = 20;
-            World.Run(0.04f);
-            var before = module.bounceSphere.transform.localPosition;
-            World.Frame();
-            Assert.Equal(0.4f, Math.Abs(module.bounceSphere.transform.localPosition.x - before.x), 3);
+            Assert.Equal(0.4f, MoveAfterZeroSpeed(module.speedSlider, module.bounceSphere), 3);
 
             var texts = CountDown(countdown, start);
             Assert.Equal(new[] { "3", "2", "1", "0" }, texts.Distinct().Take(4));
@@ -181,14 +189,7 @@ namespace Tests
             start.onClick.Invoke();
             World.Frame();
             Assert.Equal("4:59", controller.timer.text);
-            var speed = controller.speedSlider.GetComponent<Slider>();
-            speed.value = 0;
-            World.Run(0.04f);
-            speed.value = 20;
-            World.Run(0.04f);
-            var before = controller.bounceSphere.transform.localPosition;
-            World.Frame();
-            Assert.Equal(0.4f, Math.Abs(controller.bounceSphere.transform.localPosition.y - before.y), 3);
+            Assert.Equal(0.4f, MoveAfterZeroSpeed(controller.speedSlider, controller.bounceSphere), 3);
             World.Run(1);
             Assert.Equal("0%", controller.scoreText.text);
 
