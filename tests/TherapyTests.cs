@@ -105,19 +105,19 @@ namespace Tests
         static Vector3[] OneFingerOn(Vector3 target) => World.Hand(Away, (7, target));
 
         /// <summary>
-        /// The speed slider at 0 for two frames stops the sphere; back at 20, returns how far it
-        /// then moves along x in a frame (0.4 at 20 a second).
+        /// The speed slider at 0 for two frames stops the moving object; back at the given speed,
+        /// returns how far it then moves in a frame (speed × 0.02 on each moving axis).
         /// </summary>
-        static float MoveAfterZeroSpeed(GameObject speedSlider, GameObject sphere)
+        static Vector3 StepAfterZeroSpeed(GameObject speedSlider, float value, GameObject moving)
         {
             var speed = speedSlider.GetComponent<Slider>();
             speed.value = 0;
             World.Run(0.04f);
-            speed.value = 20;
+            speed.value = value;
             World.Run(0.04f);
-            var before = sphere.transform.localPosition;
+            var before = moving.transform.localPosition;
             World.Frame();
-            return Math.Abs(sphere.transform.localPosition.x - before.x);
+            return moving.transform.localPosition - before;
         }
 
         static float Percent(TMP_Text score) => float.Parse(score.text.TrimEnd('%'));
@@ -132,7 +132,7 @@ namespace Tests
             module.backButton.onClick.AddListener(() => backClicks++);
             module.timeInputField.text = "five";
 
-            Assert.Equal(0.4f, MoveAfterZeroSpeed(module.speedSlider, module.bounceSphere), 3);
+            Assert.Equal(0.4f, Math.Abs(StepAfterZeroSpeed(module.speedSlider, 20, module.bounceSphere).x), 3);
 
             var texts = CountDown(countdown, start);
             Assert.Equal(new[] { "3", "2", "1", "0" }, texts.Distinct().Take(4));
@@ -189,7 +189,7 @@ namespace Tests
             start.onClick.Invoke();
             World.Frame();
             Assert.Equal("4:59", controller.timer.text);
-            Assert.Equal(0.4f, MoveAfterZeroSpeed(controller.speedSlider, controller.bounceSphere), 3);
+            Assert.Equal(0.4f, Math.Abs(StepAfterZeroSpeed(controller.speedSlider, 20, controller.bounceSphere).x), 3);
             World.Run(1);
             Assert.Equal("0%", controller.scoreText.text);
 
@@ -232,10 +232,10 @@ namespace Tests
                 var score = World.Add<TextMeshProUGUI>("Score", hud);
                 var back = World.Add<Button>("BackButton", hud);
                 var hands = World.Hands(canvas);
-                var speed = Slider("SpeedSlider", 100, menu).GetComponent<Slider>();
+                var speed = Slider("SpeedSlider", 100, menu);
                 module.Set(vertical ? "verticalBar" : "horizontalBar", bar)
                     .Set(vertical ? "verticallyMovingCircle" : "horizontallyMovingCircle", circle)
-                    .Set("speedSlider", speed.gameObject)
+                    .Set("speedSlider", speed)
                     .Set("sizeSlider", Slider("SizeSlider", 2, menu))
                     .Set("timeInputField", World.Add<TMP_InputField>("MinutesField", menu))
                     .Set("timer", timer).Set("scoreText", score).Set("backButton", back)
@@ -256,14 +256,8 @@ namespace Tests
                 Assert.InRange(max, bound, bound + 3);
                 Assert.InRange(min, -bound - 3, -bound);
 
-                // The speed slider at 0 for a frame stops the bar; back at 100 it moves 2 a frame again.
-                speed.value = 0;
-                World.Run(0.04f);
-                speed.value = 100;
-                World.Run(0.04f);
-                float before = Along(bar.transform.localPosition);
-                World.Frame();
-                Assert.Equal(2, Math.Abs(Along(bar.transform.localPosition) - before), 3);
+                // After the speed slider at 0, back at 100 the bar moves 2 a frame again.
+                Assert.Equal(2, Math.Abs(Along(StepAfterZeroSpeed(speed, 100, bar))), 3);
 
                 CountDown(countdown, start);
                 // Landmark 3 lifts the average (of landmarks 0 to 19) by 20; landmark 20 is not counted.
