@@ -277,17 +277,17 @@ namespace _Scripts
 
             for (int i = 0; i < 20; i++)
             {
-                GameObject gameObject = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(i).gameObject;
+                GameObject landmark = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(i).gameObject;
                 // The 3D SphereCollider is removed every frame so the point carries only the
                 // temporary 2D circle.
-                Destroy(gameObject.GetComponent("SphereCollider") as SphereCollider);
+                Destroy(landmark.GetComponent("SphereCollider") as SphereCollider);
 
 
 
 
                 ContactFilter2D noFilter = new ContactFilter2D();
                 List<Collider2D> colliders = new List<Collider2D>();
-                CircleCollider2D circleCollider2D = (CircleCollider2D)gameObject.AddComponent(typeof(CircleCollider2D));
+                CircleCollider2D circleCollider2D = (CircleCollider2D)landmark.AddComponent(typeof(CircleCollider2D));
                 circleCollider2D.radius = 10;
                 circleCollider2D.isTrigger = true;
 
@@ -304,7 +304,7 @@ namespace _Scripts
                 }
                 // Destroy takes effect at the end of the frame, so the collider added this frame
                 // stays until then.
-                Destroy(gameObject.GetComponent("CircleCollider2D") as CircleCollider2D);
+                Destroy(landmark.GetComponent("CircleCollider2D") as CircleCollider2D);
             }
 
             // The total grows only on frames where a matching hand was found, so frames without a
