@@ -226,7 +226,7 @@ namespace _Scripts
             {
                 // Landmark 9 is the grab point that items snap to.
                 GameObject grasppoint = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(9).gameObject;
-                Destroy(grasppoint.GetComponent("SphereCollider") as SphereCollider);
+                Destroy(grasppoint.GetComponent("SphereCollider"));
                 ContactFilter2D contactFilter2D = new ContactFilter2D();
 
                 List<Collider2D> result = new List<Collider2D>();
@@ -252,7 +252,7 @@ namespace _Scripts
                         }
                     }
                 }
-                Destroy(grasppoint.GetComponent("CircleCollider2D") as CircleCollider2D);
+                Destroy(grasppoint.GetComponent("CircleCollider2D"));
             }
            
         }

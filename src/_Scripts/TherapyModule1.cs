@@ -280,7 +280,7 @@ namespace _Scripts
                 GameObject landmark = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(i).gameObject;
                 // The 3D SphereCollider is removed every frame so the point carries only the
                 // temporary 2D circle.
-                Destroy(landmark.GetComponent("SphereCollider") as SphereCollider);
+                Destroy(landmark.GetComponent("SphereCollider"));
 
 
 
@@ -304,7 +304,7 @@ namespace _Scripts
                 }
                 // Destroy takes effect at the end of the frame, so the collider added this frame
                 // stays until then.
-                Destroy(landmark.GetComponent("CircleCollider2D") as CircleCollider2D);
+                Destroy(landmark.GetComponent("CircleCollider2D"));
             }
 
             // The total grows only on frames where a matching hand was found, so frames without a

@@ -259,7 +259,7 @@ namespace _Scripts
                 // call do not carry over.
                 GameObject obj = selectedHandLandmark.gameObject.transform.GetChild(0).transform.GetChild(i).gameObject;
                 //delete the existing sphere collider if it exists
-                Destroy(obj.GetComponent("SphereCollider") as SphereCollider);
+                Destroy(obj.GetComponent("SphereCollider"));
 
                 ContactFilter2D filter = new ContactFilter2D();
                 List<Collider2D> results = new List<Collider2D>();
