@@ -50,7 +50,7 @@ namespace _Scripts
         /// This header has a label column y and 40 feature columns, the same 40 values the
         /// prediction tensors take.
         /// </summary>
-        string cell =
+        string csvText =
                 "y,f1,f2,f3,f4,f5,f6,f7,f8,f9,f10,f11,f12,f13,f14,f15,f16,f17,f18,f19,f20,f21,f22,f23,f24,f25,f26,f27,f28,f29,f30,f31,f32,f33,f34,f35,f36,f37,f38,f39,f40\n";
         /// <summary>
         /// One row per physics step, at about 50 steps a second. A 5 second window fills about 250
@@ -74,13 +74,13 @@ namespace _Scripts
             {
                 // When overwritePreviousData is set, the file is rewritten with only the header,
                 // so any existing samples are lost.
-                File.WriteAllText(path, cell);
+                File.WriteAllText(path, csvText);
             }
 
             //if overwritePreviousData is true, overwrite any data within the file
             if (overwritePreviousData == true)
             {
-                File.WriteAllText(path, cell);
+                File.WriteAllText(path, csvText);
             }
         }
 
@@ -160,20 +160,20 @@ namespace _Scripts
                         if (handPositions[j, 2] != 0)
                         {
                             Debug.Log(gestureNumber);
-                            cell += gestureNumber.ToString();
+                            csvText += gestureNumber.ToString();
                             for (int i = 0; i < 40; i++)
                             {
-                                cell = cell + "," + handPositions[j, i].ToString(CultureInfo.InvariantCulture);
+                                csvText = csvText + "," + handPositions[j, i].ToString(CultureInfo.InvariantCulture);
                             }
-                            cell += "\n";
+                            csvText += "\n";
                         }
                     }
                     Array.Clear(handPositions, 0, handPositions.Length);
 
                     //remove unecessary new line characters
-                    cell = cell.Replace("\n\n", "");
+                    csvText = csvText.Replace("\n\n", "");
 
-                    writeToCSVFile = WriteFile(path, cell);
+                    writeToCSVFile = WriteFile(path, csvText);
                     StartCoroutine(writeToCSVFile);
 
                     gestureNumber++;
@@ -184,7 +184,7 @@ namespace _Scripts
                     timeInterval = 5;
                 }
 
-                cell = "";//reset cell
+                csvText = "";//reset csvText
 
                 // Flips between recording and resting. Only a recording window increments
                 // gestureNumber, which sets the y label for the next recording.
@@ -215,11 +215,11 @@ namespace _Scripts
         /// The append happens synchronously on the first step of the coroutine, and the wait
         /// afterwards has no effect on the write.
         /// </summary>
-        IEnumerator WriteFile(string path, string cell)
+        IEnumerator WriteFile(string path, string csvText)
         {
             // Append the data to the file at the specified path.
-            Debug.Log("writing:" + cell + ": to file");
-            File.AppendAllText(path, cell);
+            Debug.Log("writing:" + csvText + ": to file");
+            File.AppendAllText(path, csvText);
 
             yield return new WaitForSeconds(1);
         }
